@@ -16,7 +16,8 @@ namespace DeskNotes
             if (Output.File == output)
             {
                 // Appends to the log file under the roaming application data folder, so earlier
-                // sessions are kept. It throws if the MB\DeskNotes folder does not exist.
+                // sessions are kept. The MB\DeskNotes folder is created when it does not exist.
+                Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\MB\\DeskNotes");
                 FileStream fs = File.Open(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\MB\\DeskNotes\\" + logFile, FileMode.Append, FileAccess.Write);
                 sw = new StreamWriter(fs);
                 sw.AutoFlush = true;

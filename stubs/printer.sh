@@ -1,0 +1,11 @@
+#!/usr/bin/env bash
+# Printer stand-in: a printer is a device, so DeskNotes prints to the CUPS queue "PDF" of
+# printer-driver-cups-pdf (printed pages land as PDF files under ~/PDF). Safe to run again.
+set -euo pipefail
+
+if ! lpstat -r >/dev/null 2>&1; then
+	cupsd
+	for i in $(seq 50); do lpstat -r >/dev/null 2>&1 && break; sleep 0.1; done
+fi
+lpstat -p PDF >/dev/null 2>&1 || lpadmin -p PDF -E -v cups-pdf:/ -P /usr/share/ppd/cups-pdf/CUPS-PDF_opt.ppd
+lpstat -d 2>/dev/null | grep -q ': PDF$' || lpadmin -d PDF
