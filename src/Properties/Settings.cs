@@ -1,34 +1,44 @@
-// SKELETON: replaced by the settings issue.
 namespace DeskNotes.Properties {
-	using System;
-	using System.Configuration;
-	using System.Drawing;
-	using System.Drawing.Printing;
+    using System;
+    using System.ComponentModel;
+    using System.Configuration;
 
-	internal sealed class Settings : ApplicationSettingsBase {
-		private static Settings defaultInstance = (Settings)Synchronized(new Settings());
-		public static Settings Default { get { return defaultInstance; } }
-		public event EventHandler DynamicCaptionPropChangedEvent;
-		public string Culture { get; set; }
-		public string DataFile { get; set; }
-		public string SearchableArchiveUrl { get; set; }
-		public Margins PrintMargins { get; set; }
-		public Color BackgroundColor { get; set; }
-		public Color TextColor { get; set; }
-		public string ArchiveFile { get; set; }
-		public bool ShowInitialDeskNote { get; set; }
-		public string SoundFile { get; set; }
-		public double Opacity { get; set; }
-		public Font Font { get; set; }
-		public long SelectedNodeId { get; set; }
-		public byte SelectedNodeType { get; set; }
-		public bool InsertOnlyDate { get; set; }
-		public bool DragDropToArchive { get; set; }
-		public bool OrphansRemoved { get; set; }
-		public bool NewSwitchable { get; set; }
-		public bool RemoveInOutlook { get; set; }
-		public bool DynamicCaption { get; set; }
-		public Rectangle ArchivePosition { get; set; }
-		public int ArchiveSplitter { get; set; }
-	}
+    internal sealed partial class Settings {
+
+        private bool dynamicCaptionChanging;
+
+        /// <summary>
+        /// Raised whenever DynamicCaption changes; the note windows subscribe to it.
+        /// </summary>
+        public event EventHandler DynamicCaptionPropChangedEvent;
+
+        protected override void OnSettingChanging(object sender, SettingChangingEventArgs e) {
+            base.OnSettingChanging(sender, e);
+            if (e.SettingName == "DynamicCaption" && !e.Cancel) {
+                // NoteForm adds its MouseHover handlers each time it hears of a change, so setting
+                // the same value again is not reported.
+                dynamicCaptionChanging = !e.NewValue.Equals(this.DynamicCaption);
+            }
+        }
+
+        protected override void OnPropertyChanged(object sender, PropertyChangedEventArgs e) {
+            base.OnPropertyChanged(sender, e);
+            if (e.PropertyName == "DynamicCaption" && dynamicCaptionChanging) {
+                dynamicCaptionChanging = false;
+                if (DynamicCaptionPropChangedEvent != null) {
+                    DynamicCaptionPropChangedEvent(this, EventArgs.Empty);
+                }
+            }
+        }
+
+        public override void Save() {
+            // Mono's LocalFileSettingsProvider writes a setting that was never assigned (still its
+            // default, or not yet read) as an empty value, which reads back as "" (Culture) or
+            // Color.Empty; a value assigned is written as itself.
+            foreach (SettingsPropertyValue value in PropertyValues) {
+                value.PropertyValue = value.PropertyValue;
+            }
+            base.Save();
+        }
+    }
 }
