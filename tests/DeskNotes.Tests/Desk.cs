@@ -38,6 +38,13 @@ namespace DeskNotes.Tests {
 
 		/// <summary>Ends a program started by Start, as the tray menu's Exit does, without Application.Exit.</summary>
 		internal static void Stop(this Program p) {
+			// What the program hooks up for its whole life is unhooked, so that it can't reach
+			// the programs that later tests start.
+			Application.ApplicationExit -= p.Main().ApplicationExitEventHandler;
+			Settings.Default.PropertyChanged -= p.Data().settings_PropertyChanged;
+			System.Timers.Timer autosave = Get<System.Timers.Timer>(p.Data(), "saveTimer");
+			if (autosave != null)
+				autosave.Stop();
 			Call(p, "OnApplicationExit", null, EventArgs.Empty);
 			foreach (Form f in new System.Collections.ArrayList(Application.OpenForms))
 				f.Dispose();
