@@ -435,8 +435,8 @@ namespace DeskNotes
 			// holds one "<process>.*_Url_*" folder per install, each with one subfolder per
 			// version.
 			string appDir = Application.LocalUserAppDataPath;
-			appDir = appDir.Substring(0, appDir.LastIndexOf("\\"));
-			appDir = appDir.Substring(0, appDir.LastIndexOf("\\"));
+			appDir = appDir.Substring(0, appDir.LastIndexOf(Path.DirectorySeparatorChar));
+			appDir = appDir.Substring(0, appDir.LastIndexOf(Path.DirectorySeparatorChar));
 			string subdir = Process.GetCurrentProcess().ProcessName + ".*_Url_*";
 
 			DirectoryInfo appDataDir = new DirectoryInfo(appDir);
