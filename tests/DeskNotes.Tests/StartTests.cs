@@ -9,23 +9,29 @@ using Xunit;
 
 namespace DeskNotes.Tests {
 	public class StartTests {
-		/// <summary>A later start shows the notes of the data file that the settings name.</summary>
+		/// <summary>
+		/// A later start shows the notes of the data file that the settings name; a hidden note
+		/// stays hidden.
+		/// </summary>
 		[Fact]
 		public void SecondStartShowsTheSavedNotes() {
 			string dir = Desk.NewDir();
 			Program p = Desk.Start(dir);
 			p.Data().CreateNewNote("first note", new Rectangle(40, 50, 200, 150));
 			p.Data().CreateNewNote("second note", new Rectangle(300, 50, 200, 150));
+			Desk.Click(p.Data().CreateNewNote("hidden note", Note.DefaultPosition).MyForm, "menuHide_Click");
 			p.Stop();
 
 			p = Desk.Start(dir);
 			try {
 				List<string> shown = new List<string>();
-				for (IEnumerator e = p.Data().GetEnumerator(); e.MoveNext(); )
+				int count = 0;
+				for (IEnumerator e = p.Data().GetEnumerator(); e.MoveNext(); count++)
 					if (((Note)e.Current).MyForm.Visible)
 						shown.Add(((Note)e.Current).MyForm.TextEx);
 				shown.Sort();
 				Assert.Equal(new[] { "first note", "second note" }, shown);
+				Assert.Equal(3, count);
 			} finally {
 				p.Stop();
 			}
