@@ -67,11 +67,11 @@ namespace DeskNotes.Tests {
 			Assert.Equal(text.ToArgb(), r.TextColor.ToArgb());
 		}
 
-		// Rests the mouse on the note's text: the caption bar's timer starts only while the
+		// Rests the mouse on the note window: the caption bar's timer starts only while the
 		// floating caption is on.
 		static bool Hovered(NoteForm f) {
 			f.timerCaptionBar.Enabled = false;
-			Desk.Call(f.txtNote, "OnMouseHover", EventArgs.Empty);
+			Desk.Call(f, "OnMouseHover", EventArgs.Empty);
 			return f.timerCaptionBar.Enabled;
 		}
 	}
