@@ -1,7 +1,22 @@
-// SKELETON: replaced by the reminders issue.
 using System;
-namespace DeskNotes {
-	internal class RemindersActionEventArgs : EventArgs {
-		internal RemindersForm.Action PostReminderAction { get { return RemindersForm.Action.Open; } }
+
+namespace DeskNotes
+{
+	/// <summary>
+	/// What the user did with a note in the reminders window (RemindersForm).
+	/// </summary>
+	internal class RemindersActionEventArgs : EventArgs
+	{
+		private RemindersForm.Action postReminderAction;
+
+		internal RemindersActionEventArgs(RemindersForm.Action action)
+		{
+			postReminderAction = action;
+		}
+
+		internal RemindersForm.Action PostReminderAction
+		{
+			get { return postReminderAction; }
+		}
 	}
 }
