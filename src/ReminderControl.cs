@@ -37,7 +37,7 @@ namespace DeskNotes
 			// 
 			// picture
 			// 
-			this.picture.Location = new Point(0, 0);
+			this.picture.Location = new Point(0, 4);
 			this.picture.Name = "picture";
 			this.picture.Size = new Size(16, 16);
 			this.picture.SizeMode = PictureBoxSizeMode.StretchImage;
@@ -49,7 +49,7 @@ namespace DeskNotes
 			// labelTime
 			// 
 			this.labelTime.AutoSize = true;
-			this.labelTime.Location = new Point(18, 2);
+			this.labelTime.Location = new Point(18, 5);
 			this.labelTime.Name = "labelTime";
 			this.labelTime.Click += new EventHandler(this.part_Click);
 			this.labelTime.DoubleClick += new EventHandler(this.part_DoubleClick);
@@ -60,7 +60,7 @@ namespace DeskNotes
 			this.Controls.Add(this.picture);
 			this.Controls.Add(this.labelTime);
 			this.Name = "ReminderControl";
-			this.Size = new Size(150, 18);
+			this.Size = new Size(150, 24);
 			((System.ComponentModel.ISupportInitialize)(this.picture)).EndInit();
 			this.ResumeLayout(false);
 			this.PerformLayout();
