@@ -68,9 +68,10 @@ namespace DeskNotes
 			// btnClose
 			// 
 			this.btnClose.FlatStyle = FlatStyle.Flat;
-			this.btnClose.Location = new Point(232, 4);
+			this.btnClose.Location = new Point(228, 4);
 			this.btnClose.Name = "btnClose";
-			this.btnClose.Size = new Size(20, 20);
+			this.btnClose.Padding = new Padding(0);
+			this.btnClose.Size = new Size(24, 22);
 			this.btnClose.Text = "x";
 			this.btnClose.Click += new EventHandler(this.btnClose_Click);
 			// 

@@ -118,7 +118,8 @@ namespace DeskNotes
 
 		#region Events
 
-		// The picture and the time cover the control, so their mouse events are the control's.
+		// The picture and the time cover the control, so their mouse events and menu are the
+		// control's.
 		private void part_Click(object sender, EventArgs e)
 		{
 			OnClick(e);
@@ -132,6 +133,14 @@ namespace DeskNotes
 		private void part_MouseHover(object sender, EventArgs e)
 		{
 			OnMouseHover(e);
+		}
+
+		// Mono does not pass a right click on a child up to its parent's menu.
+		protected override void OnContextMenuStripChanged(EventArgs e)
+		{
+			picture.ContextMenuStrip = ContextMenuStrip;
+			labelTime.ContextMenuStrip = ContextMenuStrip;
+			base.OnContextMenuStripChanged(e);
 		}
 
 		#endregion

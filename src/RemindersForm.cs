@@ -68,12 +68,12 @@ namespace DeskNotes
 			// colNote
 			// 
 			this.colNote.Text = "Note";
-			this.colNote.Width = 230;
+			this.colNote.Width = 210;
 			// 
 			// colAlarm
 			// 
 			this.colAlarm.Text = "Alarm";
-			this.colAlarm.Width = 140;
+			this.colAlarm.Width = 160;
 			// 
 			// btnOpen
 			// 
