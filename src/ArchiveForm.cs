@@ -205,7 +205,9 @@ namespace DeskNotes
 			// Kept as the editor colour for category nodes, which have no panel colours of their
 			// own.
 			backColor = txtNote.BackColor;
-			treeArchive.SelectedNode = archRoot;
+			// archRoot stays outside the tree when no node matched the saved selection.
+			if ( archRoot.TreeView == treeArchive )
+				treeArchive.SelectedNode = archRoot;
 			allowToMarkModifications = true;
 
 			index = new SearchableArchive();
