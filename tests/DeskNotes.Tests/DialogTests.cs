@@ -1,0 +1,125 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Windows.Forms;
+using DeskNotes.Properties;
+using Xunit;
+
+namespace DeskNotes.Tests {
+	/// <summary>
+	/// The dialogs, each answered through the handler that opens it.
+	/// </summary>
+	public class DialogTests {
+		[Fact]
+		public void SettingsDialogAppliesAndSavesNoteColourAndInsertOnlyDate() {
+			Settings s = Settings.Default;
+			s.BackgroundColor = Color.Yellow;
+			s.InsertOnlyDate = false;
+			s.SoundFile = "";
+			Program p = Desk.Start(Desk.NewDir());
+			try {
+				Note note = p.Data().CreateNewNote("plain", Note.DefaultPosition);
+				Desk.OnDialog<SettingsDialog>(d => {
+					d.SetPreviewColors(d.lblFont.ForeColor, Color.LightBlue);
+					d.chkInsertOnlyDate.Checked = true;
+					d.DialogResult = DialogResult.OK;
+				});
+				Desk.Click(p.Main(), "menuOptions_Click");
+				Assert.Equal(Color.LightBlue.ToArgb(), note.BackgroundColor.ToArgb());
+				s.Reload();
+				Assert.Equal(Color.LightBlue.ToArgb(), s.BackgroundColor.ToArgb());
+				Assert.True(s.InsertOnlyDate);
+			} finally {
+				p.Stop();
+			}
+		}
+
+		[Fact]
+		public void SettingsDialogKeepsOrTurnsOffTheSound() {
+			Settings s = Settings.Default;
+			s.SoundFile = "/tmp/ding.wav";
+			Program p = Desk.Start(Desk.NewDir());
+			try {
+				// OK with the sound left on keeps its file.
+				Desk.OnDialog<SettingsDialog>(d => d.DialogResult = DialogResult.OK);
+				Desk.Click(p.Main(), "menuOptions_Click");
+				Assert.Equal("/tmp/ding.wav", s.SoundFile);
+				Assert.True(p.Data().PlaySound);
+				// Unticked, the sound is off.
+				Desk.OnDialog<SettingsDialog>(d => {
+					d.chkSound.Checked = false;
+					Assert.False(d.txtSound.Enabled);
+					d.DialogResult = DialogResult.OK;
+				});
+				Desk.Click(p.Main(), "menuOptions_Click");
+				Assert.False(p.Data().PlaySound);
+			} finally {
+				p.Stop();
+			}
+		}
+
+		[Fact]
+		public void FirstStartCreatesTheChosenFiles() {
+			string dir = Desk.NewDir();
+			Settings s = Settings.Default;
+			s.DataFile = "";
+			s.ArchiveFile = "";
+			s.SearchableArchiveUrl = Path.Combine(dir, "index.xml");
+			s.ShowInitialDeskNote = true;
+			string data = Path.Combine(dir, "mine.xml"), archive = Path.Combine(dir, "myarchive.xml");
+			Desk.OnDialog<SetDataStorageDlg>(d => {
+				d.storageControl.DataFileName = data;
+				d.storageControl.ArchiveFileName = archive;
+				d.DialogResult = DialogResult.OK;
+			});
+			Program p = new Program();
+			try {
+				Assert.True(File.Exists(data));
+				Assert.True(File.Exists(archive));
+				Assert.Equal(data, s.DataFile);
+				Assert.Equal(archive, s.ArchiveFile);
+				Assert.NotEmpty(Desk.Get<System.Collections.Generic.List<Note>>(p.Data(), "notes"));
+			} finally {
+				p.Stop();
+			}
+		}
+
+		[Fact]
+		public void ReminderIsStoredAndShown() {
+			Program p = Desk.Start(Desk.NewDir());
+			try {
+				Note note = p.Data().CreateNewNote("call", Note.DefaultPosition);
+				DateTime at = DateTime.Today.AddDays(2).AddHours(9).AddMinutes(30);
+				Desk.OnDialog<AlarmDialog>(d => {
+					d.Alarm = at;
+					d.DialogResult = DialogResult.OK;
+				});
+				Desk.Click(note.MyForm, "SetAlarm");
+				Assert.Equal(at, note.Alarm);
+				Assert.True(Desk.Get<Panel>(note.MyForm, "panel").Visible);
+				Assert.Equal(note.AlarmText, Desk.Get<ReminderControl>(note.MyForm, "reminder").Label);
+			} finally {
+				p.Stop();
+			}
+		}
+
+		[Fact]
+		public void OpacityIsStored() {
+			Program p = Desk.Start(Desk.NewDir());
+			try {
+				Note note = p.Data().CreateNewNote("faint", Note.DefaultPosition);
+				Desk.OnDialog<OpacityDialog>(d => {
+					Assert.Equal("100%", d.lblOpacity.Text);
+					d.trackBar.Value = 60;
+					Assert.Equal("60%", d.lblOpacity.Text);
+					d.DialogResult = DialogResult.OK;
+				});
+				Desk.Click(note.MyForm, "menuOpacity_Click");
+				Assert.Equal(0.6, note.Opacity, 3);
+				Assert.Equal(0.6, note.MyForm.Opacity, 2);
+			} finally {
+				p.Stop();
+			}
+		}
+	}
+}
