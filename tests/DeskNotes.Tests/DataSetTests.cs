@@ -21,46 +21,45 @@ namespace DeskNotes.Tests {
 			}
 			d.OpenDataSet();
 			d.ReadAllData();
+			// no autosave into the data files of later tests
+			System.Timers.Timer autosave = Desk.Get<System.Timers.Timer>(d, "saveTimer");
+			if (autosave != null)
+				autosave.Stop();
 			return d;
-		}
-
-		static void CloseForms() {
-			foreach (Form f in new System.Collections.ArrayList(Application.OpenForms))
-				f.Dispose();
 		}
 
 		[Fact]
 		public void NotesAreKept() {
 			string dir = Desk.NewDir();
-			DeskNotesData d = Open(dir);
+			DateTime alarm = DateTime.Today.AddDays(2).AddHours(9);
+			Program p = Desk.Start(dir);
 			try {
-				Note a = d.CreateNewNote("first note", new Rectangle(10, 20, 200, 150));
+				Note a = p.Data().CreateNewNote("first note", new Rectangle(10, 20, 200, 150));
 				a.BackgroundColor = Color.LightBlue;
-				a.Alarm = new DateTime(2030, 1, 2, 3, 4, 0);
-				d.CreateNewNote("second note", new Rectangle(300, 40, 180, 120));
-				d.SaveAll();
+				a.Alarm = alarm;
+				p.Data().CreateNewNote("second note", new Rectangle(300, 40, 180, 120));
 			} finally {
-				CloseForms();
+				p.Stop();
 			}
 
-			DeskNotesData e = Open(dir);
-			List<Note> notes = Desk.Get<List<Note>>(e, "notes");
-			Assert.Equal(2, notes.Count);
-			Note first = notes.Find(n => n.Text.Contains("first note"));
-			Note second = notes.Find(n => n.Text.Contains("second note"));
-			Assert.Equal(new Rectangle(10, 20, 200, 150), first.Position);
-			Assert.Equal(Color.LightBlue.ToArgb(), first.BackgroundColor.ToArgb());
-			Assert.Equal(new DateTime(2030, 1, 2, 3, 4, 0), first.Alarm);
-			Assert.False(second.HasAlarm);
-			Assert.Equal(new Rectangle(300, 40, 180, 120), second.Position);
-
-			// a note made after the reload gets an ID of its own
+			p = Desk.Start(dir);
 			try {
-				e.CreateNewNote("third note", Note.DefaultPosition);
+				List<Note> notes = Desk.Get<List<Note>>(p.Data(), "notes");
+				Assert.Equal(2, notes.Count);
+				Note first = notes.Find(n => n.Text.Contains("first note"));
+				Note second = notes.Find(n => n.Text.Contains("second note"));
+				Assert.Equal(new Rectangle(10, 20, 200, 150), first.Position);
+				Assert.Equal(Color.LightBlue.ToArgb(), first.BackgroundColor.ToArgb());
+				Assert.Equal(alarm, first.Alarm);
+				Assert.False(second.HasAlarm);
+				Assert.Equal(new Rectangle(300, 40, 180, 120), second.Position);
+
+				// a note made after the reload gets an ID of its own
+				p.Data().CreateNewNote("third note", Note.DefaultPosition);
 				Assert.Equal(3, notes.Select(n => n.ID).Distinct().Count());
-				Assert.Equal(3, e._DeskNote.Count);
+				Assert.Equal(3, p.Data()._DeskNote.Count);
 			} finally {
-				CloseForms();
+				p.Stop();
 			}
 		}
 
