@@ -483,7 +483,7 @@ namespace DeskNotes {
 					settings.NewSwitchable = dialog.chkNewSwitchable.Checked;
 				}
 				// Memorize play-sound-on-new settings
-				settings.SoundFile = dialog.chkSound.Checked && settings.SoundFile != dialog.txtSound.Text ? dialog.txtSound.Text : null;
+				settings.SoundFile = dialog.chkSound.Checked ? dialog.txtSound.Text : "";
 
 				// Culture info (language)
 				if(dialog.comboLanguage.SelectedIndex == 0) {

@@ -66,6 +66,7 @@ namespace DeskNotes.Tests {
 			s.ArchiveFile = "";
 			s.SearchableArchiveUrl = Path.Combine(dir, "index.xml");
 			s.ShowInitialDeskNote = true;
+			s.Save(); // a first start finds no data file in the saved settings either
 			string data = Path.Combine(dir, "mine.xml"), archive = Path.Combine(dir, "myarchive.xml");
 			Desk.OnDialog<SetDataStorageDlg>(d => {
 				d.storageControl.DataFileName = data;
