@@ -122,5 +122,48 @@ namespace DeskNotes.Tests {
 				p.Stop();
 			}
 		}
+	
+		/// <summary>
+		/// Synchronise all with two notes changed on both sides: the answer given once with
+		/// "the same for the next conflicts" is applied to the second note without asking.
+		/// </summary>
+		[Fact]
+		public void ConflictAnswerRepeatsForTheNextConflicts() {
+			string dir = Desk.NewDir(), outlook = Path.Combine(dir, "outlook");
+			Environment.SetEnvironmentVariable("DESKNOTES_OUTLOOK_DIR", outlook);
+			Program p = Desk.Start(dir);
+			Timer t = new Timer();
+			try {
+				Note[] notes = { p.Data().CreateNewNote("one", Note.DefaultPosition), p.Data().CreateNewNote("two", Note.DefaultPosition) };
+				foreach (Note n in notes) {
+					Desk.Click(n.MyForm, "menuSaveInOutlook_Click");
+					string item = Path.Combine(outlook, n.OutlookEntryID + ".txt");
+					File.WriteAllText(item, File.ReadAllText(item).TrimEnd() + " outlook");
+					File.SetLastWriteTime(item, DateTime.Now.AddMinutes(1));
+					n.LastModificationTime = DateTime.Now.AddMinutes(2);
+				}
+				int asked = 0;
+				t.Interval = 50;
+				t.Tick += delegate {
+					foreach (Form f in Application.OpenForms) {
+						SynchronizationConflictDlg d = f as SynchronizationConflictDlg;
+						if (d != null && d.Visible && d.DialogResult == DialogResult.None) {
+							asked++;
+							d.chkSameConflicts.Checked = true;
+							Desk.Get<Button>(d, "btnKeepOutlook").PerformClick();
+							return;
+						}
+					}
+				};
+				t.Start();
+				Desk.Click(p.Main(), "menuSyncAll_Click");
+				Assert.Equal(1, asked);
+				Assert.Equal("one outlook", notes[0].MyForm.TextEx.TrimEnd());
+				Assert.Equal("two outlook", notes[1].MyForm.TextEx.TrimEnd());
+			} finally {
+				t.Dispose();
+				p.Stop();
+			}
+		}
 	}
 }
