@@ -41,7 +41,7 @@ namespace DeskNotes {
 			this.datePicker.Format = DateTimePickerFormat.Long;
 			this.datePicker.Location = new Point(68, 12);
 			this.datePicker.Name = "datePicker";
-			this.datePicker.Size = new Size(200, 20);
+			this.datePicker.Size = new Size(230, 20);
 			this.datePicker.TabIndex = 0;
 			// 
 			// lblTime
@@ -63,7 +63,7 @@ namespace DeskNotes {
 			// btnOK
 			// 
 			this.btnOK.DialogResult = DialogResult.OK;
-			this.btnOK.Location = new Point(112, 80);
+			this.btnOK.Location = new Point(142, 80);
 			this.btnOK.Name = "btnOK";
 			this.btnOK.Size = new Size(75, 23);
 			this.btnOK.TabIndex = 2;
@@ -72,7 +72,7 @@ namespace DeskNotes {
 			// btnCancel
 			// 
 			this.btnCancel.DialogResult = DialogResult.Cancel;
-			this.btnCancel.Location = new Point(193, 80);
+			this.btnCancel.Location = new Point(223, 80);
 			this.btnCancel.Name = "btnCancel";
 			this.btnCancel.Size = new Size(75, 23);
 			this.btnCancel.TabIndex = 3;
@@ -82,7 +82,7 @@ namespace DeskNotes {
 			// 
 			this.AcceptButton = this.btnOK;
 			this.CancelButton = this.btnCancel;
-			this.ClientSize = new Size(280, 115);
+			this.ClientSize = new Size(310, 115);
 			this.Controls.Add(this.lblDate);
 			this.Controls.Add(this.datePicker);
 			this.Controls.Add(this.lblTime);
