@@ -1,0 +1,122 @@
+using System;
+using System.Drawing;
+using System.Drawing.Printing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using CoolPrintPreview;
+using Xunit;
+
+namespace DeskNotes.Tests {
+	public class PrintTests {
+		const string RedNote = @"{\rtf1\ansi{\fonttbl{\f0 Arial;}}{\colortbl;\red255\green0\blue0;}\f0\fs24\cf1 Red note text\par}";
+
+		/// <summary>Opens the tray menu's Print preview on notes made with these texts; returns its pages and margins.</summary>
+		static PageImageList Preview(out Rectangle margins, params string[] texts) {
+			Properties.Settings.Default.ShowInitialDeskNote = false;
+			Properties.Settings.Default.PrintMargins = null;
+			Program p = Desk.Start(Desk.NewDir());
+			try {
+				foreach (string text in texts)
+					p.Data().CreateNewNote(text, new Rectangle(100, 100, 200, 200));
+				Desk.Click(p.Main(), "menuPrintPreview_Click");
+				CoolPrintPreviewDialog dlg = Application.OpenForms.OfType<CoolPrintPreviewDialog>().Single();
+				PageImageList pages = new PageImageList();
+				foreach (Image page in Desk.Get<CoolPrintPreviewControl>(dlg, "preview").Pages)
+					pages.Add(new Bitmap(page));
+				Margins m = p.Data().PageSettings.Margins;
+				margins = Rectangle.FromLTRB(m.Left, m.Top, pages[0].Width - m.Right, pages[0].Height - m.Bottom);
+				return pages;
+			} finally {
+				p.Stop();
+			}
+		}
+
+		/// <summary>Counts the pixels of the page inside the area that match.</summary>
+		static int Count(Image page, Rectangle area, Func<Color, bool> match) {
+			Bitmap b = (Bitmap)page;
+			int n = 0;
+			for (int y = area.Top; y < area.Bottom; y++)
+				for (int x = area.Left; x < area.Right; x++)
+					if (match(b.GetPixel(x, y)))
+						n++;
+			return n;
+		}
+
+		static bool Dark(Color c) { return c.R < 100 && c.G < 100 && c.B < 100; }
+		static bool Red(Color c) { return c.R > 200 && c.G < 80 && c.B < 80; }
+
+		[Fact]
+		public void PreviewShowsTheNotesTextAndTheFooter() {
+			Rectangle m;
+			PageImageList pages = Preview(out m, RedNote, "Black note text");
+			Assert.Single(pages);
+			Rectangle body = Rectangle.FromLTRB(m.Left, m.Top, m.Right, m.Bottom - 20);
+			Rectangle footer = Rectangle.FromLTRB(m.Left, m.Bottom - 20, m.Right, m.Bottom);
+			// the red note in its own colour, the black note, the page number; nothing outside the margins
+			Assert.True(Count(pages[0], body, Red) > 10);
+			Assert.True(Count(pages[0], body, Dark) > 10);
+			Assert.True(Count(pages[0], footer, Dark) > 10);
+			Assert.Equal(Count(pages[0], new Rectangle(Point.Empty, pages[0].Size), Dark), Count(pages[0], m, Dark));
+		}
+
+		[Fact]
+		public void NoteLongerThanAPageContinuesOnTheNextPage() {
+			string text = string.Join("\n", Enumerable.Range(1, 150).Select(i => "Line " + i + " of a long note"));
+			Rectangle m;
+			PageImageList pages = Preview(out m, text);
+			Assert.True(pages.Count > 1);
+			Assert.True(Count(pages[1], new Rectangle(m.Left, m.Top, m.Width, 20), Dark) > 10);
+		}
+
+		[Fact]
+		public void PrintANoteReachesThePrinter() {
+			// the printer stand-in (cups-pdf) writes each job as a PDF under ~/PDF of the user in /etc/passwd
+			string home = File.ReadAllLines("/etc/passwd").Select(l => l.Split(':')).First(f => f[0] == Environment.UserName)[5];
+			string pdf = Path.Combine(home, "PDF");
+			DateTime start = DateTime.Now.AddSeconds(-1);
+			Properties.Settings.Default.ShowInitialDeskNote = false;
+			Program p = Desk.Start(Desk.NewDir());
+			try {
+				Note note = p.Data().CreateNewNote("A note to print", new Rectangle(100, 100, 200, 200));
+				Timer t = new Timer();
+				t.Interval = 50;
+				t.Tick += delegate {
+					Form print = Application.OpenForms.OfType<Form>().FirstOrDefault(f => f.Visible && f.GetType().DeclaringType == typeof(CommonDialog));
+					if (print != null) {
+						t.Dispose();
+						print.AcceptButton.PerformClick();
+					}
+				};
+				t.Start();
+				Desk.Click(note.MyForm, "menuPrint_Click");
+				for (int i = 0; i < 600 && !(Directory.Exists(pdf) && Directory.GetFiles(pdf).Any(f => File.GetLastWriteTime(f) > start)); i++) {
+					Desk.Pump();
+					System.Threading.Thread.Sleep(100);
+				}
+				Assert.True(Directory.GetFiles(pdf).Any(f => File.GetLastWriteTime(f) > start && new FileInfo(f).Length > 0));
+			} finally {
+				p.Stop();
+			}
+		}
+
+		[Fact]
+		public void PrintStopsAtTheFirstWordThatDoesNotFitAndGoesOnFromIt() {
+			using (RichTextBoxPrintCtrl box = new RichTextBoxPrintCtrl())
+			using (Bitmap bmp = new Bitmap(400, 400))
+			using (Graphics g = Graphics.FromImage(bmp)) {
+				box.Text = string.Join(" ", Enumerable.Repeat("word", 100)) + "\n\nend";
+				PrintPageEventArgs e = new PrintPageEventArgs(g, new Rectangle(10, 10, 200, 100), new Rectangle(0, 0, 400, 400), new PageSettings());
+				int top = 10;
+				int next = box.Print(0, box.TextLength, e, ref top, 30);
+				Assert.InRange(next, 1, box.TextLength - 1);
+				Assert.Equal(' ', box.Text[next - 1]);
+				Assert.InRange(top, 30, 80);
+				// the next page takes the rest
+				e = new PrintPageEventArgs(g, new Rectangle(10, 10, 200, 380), new Rectangle(0, 0, 400, 400), new PageSettings());
+				int top2 = 10;
+				Assert.Equal(box.TextLength, box.Print(next, box.TextLength, e, ref top2, 0));
+			}
+		}
+	}
+}
