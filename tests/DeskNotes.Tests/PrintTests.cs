@@ -94,7 +94,7 @@ namespace DeskNotes.Tests {
 					Desk.Pump();
 					System.Threading.Thread.Sleep(100);
 				}
-				Assert.True(Directory.GetFiles(pdf).Any(f => File.GetLastWriteTime(f) > start && new FileInfo(f).Length > 0));
+				Assert.Contains(Directory.GetFiles(pdf), f => File.GetLastWriteTime(f) > start && new FileInfo(f).Length > 0);
 			} finally {
 				p.Stop();
 			}
