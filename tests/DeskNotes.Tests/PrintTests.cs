@@ -57,15 +57,17 @@ namespace DeskNotes.Tests {
 			Assert.True(Count(pages[0], body, Red) > 10);
 			Assert.True(Count(pages[0], body, Dark) > 10);
 			Assert.True(Count(pages[0], footer, Dark) > 10);
-			Assert.Equal(Count(pages[0], new Rectangle(Point.Empty, pages[0].Size), Dark), Count(pages[0], m, Dark));
+			// (a divider line ends on the right margin)
+			Rectangle all = new Rectangle(Point.Empty, pages[0].Size);
+			Assert.Equal(Count(pages[0], all, Dark), Count(pages[0], Rectangle.Inflate(m, 1, 0), Dark));
 		}
 
 		[Fact]
 		public void NoteLongerThanAPageContinuesOnTheNextPage() {
-			string text = string.Join("\n", Enumerable.Range(1, 150).Select(i => "Line " + i + " of a long note"));
+			string text = string.Join("\n", Enumerable.Range(1, 100).Select(i => "Line " + i + " of a long note"));
 			Rectangle m;
 			PageImageList pages = Preview(out m, text);
-			Assert.True(pages.Count > 1);
+			Assert.Equal(2, pages.Count);
 			Assert.True(Count(pages[1], new Rectangle(m.Left, m.Top, m.Width, 20), Dark) > 10);
 		}
 
@@ -90,11 +92,12 @@ namespace DeskNotes.Tests {
 				};
 				t.Start();
 				Desk.Click(note.MyForm, "menuPrint_Click");
-				for (int i = 0; i < 600 && !(Directory.Exists(pdf) && Directory.GetFiles(pdf).Any(f => File.GetLastWriteTime(f) > start)); i++) {
+				Func<string, bool> printed = f => File.GetLastWriteTime(f) > start && new FileInfo(f).Length > 0;
+				for (int i = 0; i < 600 && !(Directory.Exists(pdf) && Directory.GetFiles(pdf).Any(printed)); i++) {
 					Desk.Pump();
 					System.Threading.Thread.Sleep(100);
 				}
-				Assert.Contains(Directory.GetFiles(pdf), f => File.GetLastWriteTime(f) > start && new FileInfo(f).Length > 0);
+				Assert.Contains(Directory.GetFiles(pdf), f => printed(f));
 			} finally {
 				p.Stop();
 			}
