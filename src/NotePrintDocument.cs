@@ -152,6 +152,9 @@ namespace DeskNotes
 			base.OnPrintPage (e);
 
 			Graphics g = e.Graphics;
+			// Mono's printer graphics take a hundredth of an inch for a point: scale them to the page.
+			if ( !PrintController.IsPreview && Type.GetType("Mono.Runtime") != null )
+				g.ScaleTransform(0.72f, 0.72f);
 
 			// compute height of footer and dividers
 			footerHeight =(int) footerFont.GetHeight( g );

@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Diagnostics;
 using System.Drawing.Printing;
 using System.IO;
 using System.Linq;
@@ -76,11 +77,12 @@ namespace DeskNotes.Tests {
 			// the printer stand-in (cups-pdf) writes each job as a PDF under ~/PDF of the user in /etc/passwd
 			string home = File.ReadAllLines("/etc/passwd").Select(l => l.Split(':')).First(f => f[0] == Environment.UserName)[5];
 			string pdf = Path.Combine(home, "PDF");
+			string token = "Note" + Guid.NewGuid().ToString("N").Substring(0, 8);
 			DateTime start = DateTime.Now.AddSeconds(-1);
 			Properties.Settings.Default.ShowInitialDeskNote = false;
 			Program p = Desk.Start(Desk.NewDir());
 			try {
-				Note note = p.Data().CreateNewNote("A note to print", new Rectangle(100, 100, 200, 200));
+				Note note = p.Data().CreateNewNote("Print " + token, new Rectangle(100, 100, 200, 200));
 				Timer t = new Timer();
 				t.Interval = 50;
 				t.Tick += delegate {
@@ -92,14 +94,29 @@ namespace DeskNotes.Tests {
 				};
 				t.Start();
 				Desk.Click(note.MyForm, "menuPrint_Click");
-				Func<string, bool> printed = f => File.GetLastWriteTime(f) > start && new FileInfo(f).Length > 0;
-				for (int i = 0; i < 600 && !(Directory.Exists(pdf) && Directory.GetFiles(pdf).Any(printed)); i++) {
+				string printed = null;
+				for (int i = 0; i < 120 && printed == null; i++) {
 					Desk.Pump();
-					System.Threading.Thread.Sleep(100);
+					System.Threading.Thread.Sleep(500);
+					if (Directory.Exists(pdf))
+						printed = Directory.GetFiles(pdf).Where(f => File.GetLastWriteTime(f) > start).Select(PdfText).FirstOrDefault(text => text.Contains(token));
 				}
-				Assert.Contains(Directory.GetFiles(pdf), f => printed(f));
+				Assert.NotNull(printed);
+				// the whole page is on the paper, down to the page number
+				Assert.Contains(string.Format(MainResource.GetString("PAGE"), 1), printed);
 			} finally {
 				p.Stop();
+			}
+		}
+
+		static string PdfText(string file) {
+			ProcessStartInfo gs = new ProcessStartInfo("gs", "-q -sDEVICE=txtwrite -o - \"" + file + "\"");
+			gs.UseShellExecute = false;
+			gs.RedirectStandardOutput = true;
+			using (Process run = Process.Start(gs)) {
+				string text = run.StandardOutput.ReadToEnd();
+				run.WaitForExit();
+				return text;
 			}
 		}
 
