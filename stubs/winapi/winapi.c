@@ -6,6 +6,7 @@
 #include <stdio.h>
 #include <stdint.h>
 #include <stdlib.h>
+#include <dlfcn.h>
 
 /* GetSystemMetrics: the usual Windows values. */
 int GetSystemMetrics(int index)
@@ -64,8 +65,39 @@ int SetWindowLong(void *hWnd, int index, int newLong)
 	return old;
 }
 
+/* Moves and sizes the window on the X display that Mono's Windows Forms draws on. The handle
+   Mono hands out is its client window; the top-level window is that window's parent. libX11 is
+   loaded when first needed, so the stand-in builds without its headers. */
 int SetWindowPos(void *hWnd, void *hWndInsertAfter, int x, int y, int cx, int cy, int flags)
 {
+	static void *display;
+	static int (*queryTree)(void *, unsigned long, unsigned long *, unsigned long *, unsigned long **, unsigned int *);
+	static int (*moveResize)(void *, unsigned long, int, int, unsigned int, unsigned int);
+	static int (*flush)(void *);
+	static int (*xfree)(void *);
+	unsigned long root, parent, *children = NULL;
+	unsigned int count;
+
+	if (display == NULL) {
+		void *x11 = dlopen("libX11.so.6", RTLD_LAZY);
+		void *(*openDisplay)(const char *);
+		if (x11 == NULL)
+			return 1;
+		openDisplay = (void *(*)(const char *))dlsym(x11, "XOpenDisplay");
+		queryTree = dlsym(x11, "XQueryTree");
+		moveResize = dlsym(x11, "XMoveResizeWindow");
+		flush = dlsym(x11, "XFlush");
+		xfree = dlsym(x11, "XFree");
+		display = openDisplay(NULL);
+		if (display == NULL)
+			return 1;
+	}
+	if (cx <= 0 || cy <= 0 || !queryTree(display, (unsigned long)hWnd, &root, &parent, &children, &count))
+		return 1;
+	if (children != NULL)
+		xfree(children);
+	moveResize(display, parent == root ? (unsigned long)hWnd : parent, x, y, cx, cy);
+	flush(display);
 	return 1;
 }
 

@@ -31,6 +31,7 @@ namespace DeskNotes.Tests {
 						shown.Add(((Note)e.Current).MyForm.TextEx);
 				shown.Sort();
 				Assert.Equal(new[] { "first note", "second note" }, shown);
+				Assert.Equal(new Point(40, 50), FindForm(p, "first note").Location);
 				Assert.Equal(3, count);
 			} finally {
 				p.Stop();
@@ -65,6 +66,18 @@ namespace DeskNotes.Tests {
 			string log = File.ReadAllText(Path.Combine(home, ".config/MB/DeskNotes/DeskNotes_Log.txt"));
 			Assert.Contains("LOG OPENED", log);
 			Assert.Contains("DeskNotes accepts following arguments", log);
+		}
+
+		/// <summary>The window of the note with this text, once the display has placed it.</summary>
+		static NoteForm FindForm(Program p, string text) {
+			for (int i = 0; i < 20; i++) {
+				Desk.Pump();
+				System.Threading.Thread.Sleep(20);
+			}
+			for (IEnumerator e = p.Data().GetEnumerator(); e.MoveNext(); )
+				if (((Note)e.Current).MyForm.TextEx == text)
+					return ((Note)e.Current).MyForm;
+			return null;
 		}
 
 		/// <summary>Runs DeskNotes.exe as the start command does, with its own home folder; gives its output.</summary>
