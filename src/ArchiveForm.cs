@@ -458,6 +458,7 @@ namespace DeskNotes
 			// 
 			// statusbarStripMenuItem
 			// 
+			this.statusbarStripMenuItem.CheckOnClick = true;
 			this.statusbarStripMenuItem.Name = "statusbarStripMenuItem";
 			resources.ApplyResources(this.statusbarStripMenuItem, "statusbarStripMenuItem");
 			this.statusbarStripMenuItem.Click += new System.EventHandler(this.statusbarStripMenuItem_Click);
@@ -1424,7 +1425,7 @@ namespace DeskNotes
 					// shown on the desktop and the data removal reports success.
 					DeskNotesTreeNode parent = (DeskNotesTreeNode) anNote.Parent;
 					parent.Edited = true;
-					treeArchive.Nodes.Remove( anNote );
+					anNote.Remove();
 					NeedSave();
 					treeArchive.SelectedNode = parent;
                     RemoveFromSearchResults( anNote.ID );
@@ -1444,7 +1445,7 @@ namespace DeskNotes
 				DeskNotesTreeNode parent = (DeskNotesTreeNode) anNote.Parent;
 				parent.Edited = true;
 				NeedSave();
-				treeArchive.Nodes.Remove( anNote );
+				anNote.Remove();
 				treeArchive.SelectedNode = parent;
                 RemoveFromSearchResults( anNote.ID );
 			}
