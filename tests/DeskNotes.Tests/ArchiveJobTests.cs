@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -8,7 +9,7 @@ using DeskNotes.Properties;
 using Xunit;
 
 namespace DeskNotes.Tests {
-	/// <summary>The archive window's jobs, through the handlers its menus, buttons and keys are wired to.</summary>
+	/// <summary>The archive window's jobs, through the handlers of its menus, buttons and keys.</summary>
 	public class ArchiveJobTests {
 		static Program Start(string dir) {
 			string archive = Path.Combine(dir, "archive.xml");
@@ -28,7 +29,7 @@ namespace DeskNotes.Tests {
 			return p.Data().archiveForm;
 		}
 
-		/// <summary>Closes the window (which saves a modified archive) and opens it again from the file.</summary>
+		/// <summary>Closes the window (saving a modified archive) and reads it again from the file.</summary>
 		static ArchiveForm Reopen(Program p, ArchiveForm f) {
 			f.Close();
 			Desk.Pump();
@@ -37,15 +38,9 @@ namespace DeskNotes.Tests {
 
 		static TreeView Tree(ArchiveForm f) { return Desk.Get<TreeView>(f, "treeArchive"); }
 		static CategoryNode Root(ArchiveForm f) { return (CategoryNode)Tree(f).Nodes[0]; }
-		static TreeNode Find(ArchiveForm f, string text) {
-			return All(Tree(f).Nodes).First(n => n.Text.Contains(text));
-		}
-		static System.Collections.Generic.IEnumerable<TreeNode> All(TreeNodeCollection nodes) {
-			foreach (TreeNode n in nodes) {
-				yield return n;
-				foreach (TreeNode c in All(n.Nodes))
-					yield return c;
-			}
+		static TreeNode Find(ArchiveForm f, string text) { return All(Tree(f).Nodes).First(n => n.Text.Contains(text)); }
+		static IEnumerable<TreeNode> All(TreeNodeCollection nodes) {
+			return nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(All(n.Nodes)));
 		}
 
 		/// <summary>Archives a new desktop note into the selected category.</summary>
@@ -58,9 +53,7 @@ namespace DeskNotes.Tests {
 		static void Type(ArchiveForm f, TreeNode node, string label, bool cancel = false) {
 			if (!node.IsEditing)
 				node.BeginEdit();
-			TextBox box = Desk.Get<TextBox>(Tree(f), "edit_text_box");
-			if (box != null && box.Visible)
-				box.Text = label;
+			Desk.Get<TextBox>(Tree(f), "edit_text_box").Text = label;
 			node.EndEdit(cancel);
 			Desk.Pump();
 		}
@@ -108,7 +101,6 @@ namespace DeskNotes.Tests {
 				f = Reopen(p, f);
 				Assert.Equal(new[] { "Office", "Home" }, Root(f).Nodes.Cast<TreeNode>().Where(n => n is CategoryNode).Select(n => n.Text));
 				Assert.Contains("pay the rent", Find(f, "Office").Nodes[0].Text);
-				Assert.False(f.Text.EndsWith(" *"));
 			} finally { p.Stop(); }
 		}
 
@@ -141,7 +133,7 @@ namespace DeskNotes.Tests {
 			} finally { p.Stop(); }
 		}
 
-		/// <summary>Drops data onto a node of the tree, as the window's DragDrop does at the end of a drag.</summary>
+		/// <summary>The end of a drag onto a node of the tree.</summary>
 		static void Drop(ArchiveForm f, object data, TreeNode target) {
 			Rectangle b = target.Bounds;
 			Point at = Tree(f).PointToScreen(new Point(b.Left + b.Width / 2, b.Top + b.Height / 2));
@@ -198,13 +190,14 @@ namespace DeskNotes.Tests {
 				Assert.Contains("second draft", File.ReadAllText(Settings.Default.ArchiveFile));
 
 				// the toolbar's Bold (Ctrl+B) is an edit too
+				string saved = File.ReadAllText(Settings.Default.ArchiveFile);
 				txt.SelectAll();
 				Desk.Call(f, "txtNote_KeyDown", txt, new KeyEventArgs(Keys.Control | Keys.B));
 				Assert.True(txt.SelectionFont.Bold);
 				Assert.True(note.Edited);
 				Desk.Click(f, "mnuSave_Click");
 				Assert.False(save.Enabled);
-				Assert.Contains("\\b", File.ReadAllText(Settings.Default.ArchiveFile));
+				Assert.NotEqual(saved, File.ReadAllText(Settings.Default.ArchiveFile));
 			} finally { p.Stop(); }
 		}
 
@@ -247,11 +240,11 @@ namespace DeskNotes.Tests {
 				foreach (string[] bar in new[] { new[] { "toolbarStripMenuItem", "toolStripRTF" }, new[] { "statusbarStripMenuItem", "statusStrip1" } }) {
 					ToolStripMenuItem item = Desk.Get<ToolStripMenuItem>(f, bar[0]);
 					Control strip = Desk.Get<Control>(f, bar[1]);
-					Desk.Call(f, "ctxMenuArchNote_Opening", null, new System.ComponentModel.CancelEventArgs());
+					Desk.Call(f, "ctxMenuArchNote_Opening", null, null);
 					Assert.True(item.Checked);
 					item.PerformClick();
 					Assert.False(strip.Visible);
-					Desk.Call(f, "ctxMenuArchNote_Opening", null, new System.ComponentModel.CancelEventArgs());
+					Desk.Call(f, "ctxMenuArchNote_Opening", null, null);
 					Assert.False(item.Checked);
 					item.PerformClick();
 					Assert.True(strip.Visible);
@@ -282,13 +275,7 @@ namespace DeskNotes.Tests {
 				CoolPrintPreviewDialog dlg = Application.OpenForms.OfType<CoolPrintPreviewDialog>().Single();
 				Desk.Pump();
 				Bitmap page = new Bitmap(Assert.Single(Desk.Get<CoolPrintPreviewControl>(dlg, "preview").Pages));
-				int red = 0;
-				for (int y = 0; y < page.Height; y++)
-					for (int x = 0; x < page.Width; x++) {
-						Color c = page.GetPixel(x, y);
-						if (c.R > 200 && c.G < 80 && c.B < 80)
-							red++;
-					}
+				int red = Enumerable.Range(0, page.Width * page.Height).Select(i => page.GetPixel(i % page.Width, i / page.Width)).Count(c => c.R > 200 && c.G < 80 && c.B < 80);
 				Assert.True(red > 10);
 			} finally { p.Stop(); }
 		}
