@@ -1,0 +1,296 @@
+using System;
+using System.Drawing;
+using System.Drawing.Printing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using DeskNotes.Properties;
+using Microsoft.Win32;
+using Xunit;
+
+namespace DeskNotes.Tests {
+	public class NoteJobTests {
+		static Program Start() {
+			Settings.Default.ShowInitialDeskNote = false;
+			Settings.Default.NewSwitchable = false;
+			Settings.Default.Font = new Font(FontFamily.GenericSansSerif, 10f);
+			return Desk.Start(Desk.NewDir());
+		}
+
+		static Note New(Program p, string text) {
+			return p.Data().CreateNewNote(text, new Rectangle(100, 100, 200, 150));
+		}
+
+		static DeskNoteDB.DeskNoteRow Only(DeskNoteDB.DeskNoteDataTable t) {
+			return t.Rows.Cast<DeskNoteDB.DeskNoteRow>().Single();
+		}
+
+		static RichTextBox Box(Note n) { return n.MyForm.txtNote; }
+
+		static void Key(Note n, Keys keys) {
+			Desk.Call(n.MyForm, "NoteForm_KeyDown", Box(n), new KeyEventArgs(keys));
+		}
+
+		/// <summary>Exit (tray or note menu) saves the notes, the unsaved archive and the settings.</summary>
+		[Fact]
+		public void ExitSavesNotesArchiveAndSettings() {
+			Settings.Default.DragDropToArchive = false;
+			Settings.Default.InsertOnlyDate = false;
+			string dir = Desk.NewDir();
+			new DeskNotesData().CreateArchiveFile(Path.Combine(dir, "archive.xml"));
+			Program p = Desk.Start(dir);
+			try {
+				Note kept = New(p, "kept note");
+				Desk.Click(New(p, "archived note").MyForm, "menuArchive_Click");
+				kept.BackgroundColor = Color.LightPink;
+				Settings.Default.InsertOnlyDate = true;
+			} finally {
+				p.Stop();
+			}
+			Assert.Contains("archived note", File.ReadAllText(Settings.Default.ArchiveFile));
+			DeskNoteDB db = new DeskNoteDB();
+			db.ReadXml(Settings.Default.DataFile);
+			DeskNoteDB.DeskNoteRow row = Only(db._DeskNote);
+			Assert.Contains("kept note", row.text);
+			Assert.Equal(Color.LightPink.ToArgb(), row.backColor);
+			Assert.True(new Settings().InsertOnlyDate);
+		}
+
+		/// <summary>Tray menu: hide all hides every note; show all shows them again, also one hidden from its own menu.</summary>
+		[Fact]
+		public void HideAllAndShowAll() {
+			Program p = Start();
+			try {
+				Note a = New(p, "a"), b = New(p, "b");
+				Desk.Click(a.MyForm, "menuHide_Click");
+				Assert.True(a.Hidden);
+				Assert.False(a.MyForm.Visible);
+				// closing the window only hides the note
+				FormClosingEventArgs close = new FormClosingEventArgs(CloseReason.UserClosing, false);
+				b.MyForm.NoteForm_FormClosing(null, close);
+				Assert.True(close.Cancel);
+				Assert.True(b.Hidden);
+
+				Desk.Click(p.Main(), "menuShowAll_Click");
+				Assert.True(a.MyForm.Visible && b.MyForm.Visible);
+				Assert.False(a.Hidden || b.Hidden);
+
+				Desk.Click(p.Main(), "menuHideAll_Click");
+				Assert.False(a.MyForm.Visible || b.MyForm.Visible);
+				Assert.True(p.Data()._DeskNote.Rows.Cast<DeskNoteDB.DeskNoteRow>().All(r => r.hidden));
+			} finally {
+				p.Stop();
+			}
+		}
+
+		/// <summary>About window's Copy info puts the version texts on the clipboard.</summary>
+		[Fact]
+		public void CopyInfoPutsTheVersionsOnTheClipboard() {
+			Program p = Start();
+			try {
+				Clipboard.SetText("before");
+				Desk.Click(p.Main(), "menuCopy_Click");
+				string info = Clipboard.GetText();
+				Assert.StartsWith("DeskNotes " + Desk.Get<Label>(p.Main(), "lblVersion").Text + "\r\n", info);
+				Assert.Contains(Desk.Get<Label>(p.Main(), "lblNET").Text, info);
+				Assert.EndsWith(Environment.OSVersion.ToString(), info);
+			} finally {
+				p.Stop();
+			}
+		}
+
+		/// <summary>
+		/// Edited text is stored with its time when the note loses focus (title and tooltip
+		/// follow), and written to the file by Ctrl+S; no edit keeps the old time.
+		/// </summary>
+		[Fact]
+		public void EditedTextIsStoredOnDeactivationAndSave() {
+			Program p = Start();
+			try {
+				Note n = New(p, "old");
+				DateTime before = DateTime.Now;
+				n.MyForm.NoteForm_Deactivate(null, EventArgs.Empty);
+				Assert.Equal(DateTime.MinValue, n.LastModificationTime);
+
+				Box(n).Text = "new text of the note";
+				n.MyForm.NoteForm_Deactivate(null, EventArgs.Empty);
+				Assert.Equal("new text of the note", n.PlainText.TrimEnd());
+				Assert.InRange(n.LastModificationTime, before, DateTime.Now);
+				Assert.StartsWith("new text of t...", n.MyForm.Text);
+
+				Box(n).Text = "saved text";
+				Key(n, Keys.Control | Keys.S);
+				DeskNoteDB db = new DeskNoteDB();
+				db.ReadXml(Settings.Default.DataFile);
+				Assert.Contains("saved text", Only(db._DeskNote).text);
+				Assert.Equal(n.LastModificationTime, Only(db._DeskNote).LastModificationTime);
+			} finally {
+				p.Stop();
+			}
+		}
+
+		/// <summary>Toolbar buttons and keys format the selection; the indent stops at zero.</summary>
+		[Fact]
+		public void ToolbarAndKeysFormatTheSelection() {
+			Program p = Start();
+			try {
+				Note n = New(p, "format me");
+				RichTextBox box = Box(n);
+				box.SelectAll();
+				float size = box.SelectionFont.SizeInPoints;
+				Desk.Click(n.MyForm, "btnBold_Click");
+				Assert.True(box.SelectionFont.Bold);
+				Key(n, Keys.Control | Keys.B);
+				Assert.False(box.SelectionFont.Bold);
+
+				Key(n, Keys.Control | Keys.Oemplus);
+				Assert.Equal(size + 2, box.SelectionFont.SizeInPoints);
+				Key(n, Keys.Control | Keys.Subtract);
+				Assert.Equal(size, box.SelectionFont.SizeInPoints);
+
+				// the formatting is kept with the note
+				Key(n, Keys.Control | Keys.I);
+				n.MyForm.NoteForm_Deactivate(null, EventArgs.Empty);
+				Assert.Contains(@"\i", n.Text);
+			} finally {
+				p.Stop();
+			}
+		}
+
+		/// <summary>Insert timestamp puts the date, with the time unless "insert only date", on its own line.</summary>
+		[Theory]
+		[InlineData(true)]
+		[InlineData(false)]
+		public void TimestampIsInsertedOnItsOwnLine(bool onlyDate) {
+			Settings.Default.InsertOnlyDate = onlyDate;
+			Program p = Start();
+			try {
+				Note n = New(p, "AB");
+				Box(n).Select(1, 0);
+				DateTime now = DateTime.Now;
+				Desk.Click(n.MyForm, "menuInsertTime_Click");
+				var f = Application.CurrentCulture.DateTimeFormat;
+				string stamp = now.ToString(f.ShortDatePattern) + (onlyDate ? "" : " " + now.ToString(f.ShortTimePattern));
+				string[] lines = Box(n).Text.Split('\n');
+				Assert.Equal("A", lines[0]);
+				Assert.Equal("B", lines[2]);
+				if (onlyDate)
+					Assert.Equal(stamp, lines[1]);
+				else
+					Assert.StartsWith(now.ToString(f.ShortDatePattern) + " ", lines[1]);
+			} finally {
+				p.Stop();
+			}
+		}
+
+		/// <summary>
+		/// Always on top is held by one note at a time; a new note made from a top-most note
+		/// lies over it until it loses focus.
+		/// </summary>
+		[Fact]
+		public void OnlyOneNoteStaysOnTop() {
+			Program p = Start();
+			try {
+				Note a = New(p, "a"), b = New(p, "b");
+				Desk.Click(a.MyForm, "menuAlwaysOnTop_Click");
+				Assert.True(a.OnTop && a.MyForm.TopMost);
+				Desk.Click(b.MyForm, "menuAlwaysOnTop_Click");
+				Assert.True(b.OnTop && b.MyForm.TopMost);
+				Assert.False(a.OnTop || a.MyForm.TopMost);
+
+				int count = p.Data().Count;
+				Desk.Click(b.MyForm, "CreateNewNote");
+				Assert.Equal(count + 1, p.Data().Count);
+				Note c = Desk.Get<System.Collections.Generic.List<Note>>(p.Data(), "notes").Last();
+				Assert.Equal(new Point(b.MyForm.Left + 50, b.MyForm.Top + 30), c.Position.Location);
+				Assert.Equal(MainResource.GetString("FIRST_NOTE"), c.MyForm.TextEx);
+				Assert.False(b.MyForm.TopMost);
+				c.MyForm.NoteForm_Deactivate(null, EventArgs.Empty);
+				Assert.True(b.MyForm.TopMost);
+
+				Desk.Click(b.MyForm, "menuAlwaysOnTop_Click");
+				Assert.False(b.OnTop || b.MyForm.TopMost);
+			} finally {
+				p.Stop();
+			}
+		}
+
+		/// <summary>Switchable moves the note to a new window with a taskbar button, keeping its unsaved text and caret.</summary>
+		[Fact]
+		public void SwitchableMovesTheNoteToANewWindow() {
+			Program p = Start();
+			try {
+				Note n = New(p, "first");
+				NoteForm old = n.MyForm;
+				Box(n).Text = "typed before switching";
+				Box(n).Select(5, 0);
+				Desk.Click(old, "mnuSwitchable_Click");
+				Assert.True(n.Switchable);
+				Assert.NotSame(old, n.MyForm);
+				Assert.True(old.IsDisposed);
+				Assert.True(n.MyForm.ShowInTaskbar);
+				Assert.Equal("typed before switching", n.MyForm.TextEx.TrimEnd());
+				Assert.Equal(5, Box(n).SelectionStart);
+
+				Desk.Click(n.MyForm, "mnuSwitchable_Click");
+				Assert.False(n.Switchable);
+				Assert.False(n.MyForm.ShowInTaskbar);
+				Assert.False(Only(p.Data()._DeskNote).switchable);
+			} finally {
+				p.Stop();
+			}
+		}
+
+		/// <summary>Remove takes the note off the desktop and out of the data file.</summary>
+		[Fact]
+		public void RemovedNoteIsGone() {
+			Settings.Default.RemoveInOutlook = false;
+			Program p = Start();
+			try {
+				Note gone = New(p, "to be removed");
+				New(p, "stays");
+				Desk.Click(gone.MyForm, "menuRemove_Click");
+				Assert.False(gone.MyForm.Visible);
+				Assert.Equal(1, p.Data().Count);
+				p.Data().Save();
+				Assert.DoesNotContain("to be removed", File.ReadAllText(Settings.Default.DataFile));
+			} finally {
+				p.Stop();
+			}
+		}
+
+		/// <summary>
+		/// Page setup margins are kept in the settings and read at the next start; where the
+		/// regional measure is metric they are shown in millimetres.
+		/// </summary>
+		[Fact]
+		public void PageSetupMarginsAreKept() {
+			string dir = Desk.NewDir();
+			Program p = Desk.Start(dir);
+			try {
+				PageSettings ps = new PageSettings();
+				ps.Margins = new Margins(100, 50, 20, 200);
+				p.Data().PageSettings = ps;
+				Assert.Same(ps, p.Data().DisplayedPageSettings);
+				using (RegistryKey k = Registry.CurrentUser.CreateSubKey(@"Control Panel\International"))
+					k.SetValue("iMeasure", "0");
+				try {
+					Assert.Equal(new Margins(250, 130, 50, 510), p.Data().DisplayedPageSettings.Margins);
+					Assert.Equal(new Margins(100, 50, 20, 200), p.Data().PageSettings.Margins);
+				} finally {
+					using (RegistryKey k = Registry.CurrentUser.CreateSubKey(@"Control Panel\International"))
+						k.DeleteValue("iMeasure");
+				}
+			} finally {
+				p.Stop();
+			}
+			Assert.Equal(new Margins(100, 50, 20, 200), new Settings().PrintMargins);
+			p = Desk.Start(dir);
+			try {
+				Assert.Equal(new Margins(100, 50, 20, 200), p.Data().PageSettings.Margins);
+			} finally {
+				p.Stop();
+			}
+		}
+	}
+}
