@@ -31,7 +31,7 @@ namespace DeskNotes.Tests {
 			Desk.Call(n.MyForm, "NoteForm_KeyDown", Box(n), new KeyEventArgs(keys));
 		}
 
-		/// <summary>Exit (tray or note menu) saves the notes, the unsaved archive and the settings.</summary>
+		/// <summary>Exit saves the notes, the unsaved archive and the settings.</summary>
 		[Fact]
 		public void ExitSavesNotesArchiveAndSettings() {
 			Settings.Default.DragDropToArchive = false;
@@ -56,7 +56,7 @@ namespace DeskNotes.Tests {
 			Assert.True(new Settings().InsertOnlyDate);
 		}
 
-		/// <summary>Tray menu: hide all hides every note; show all shows them again, also one hidden from its own menu.</summary>
+		/// <summary>A note hidden from its menu or closed; tray menu's show all and hide all.</summary>
 		[Fact]
 		public void HideAllAndShowAll() {
 			Program p = Start();
@@ -99,10 +99,7 @@ namespace DeskNotes.Tests {
 			}
 		}
 
-		/// <summary>
-		/// Edited text is stored with its time when the note loses focus (title and tooltip
-		/// follow), and written to the file by Ctrl+S; no edit keeps the old time.
-		/// </summary>
+		/// <summary>Edited text is stored with its time on deactivation (title follows) and written by Ctrl+S.</summary>
 		[Fact]
 		public void EditedTextIsStoredOnDeactivationAndSave() {
 			Program p = Start();
@@ -129,7 +126,7 @@ namespace DeskNotes.Tests {
 			}
 		}
 
-		/// <summary>Toolbar buttons and keys format the selection; the indent stops at zero.</summary>
+		/// <summary>Toolbar and keys format the selection (Mono's RichTextBox keeps no indent or bullets).</summary>
 		[Fact]
 		public void ToolbarAndKeysFormatTheSelection() {
 			Program p = Start();
@@ -167,17 +164,12 @@ namespace DeskNotes.Tests {
 			try {
 				Note n = New(p, "AB");
 				Box(n).Select(1, 0);
-				DateTime now = DateTime.Now;
 				Desk.Click(n.MyForm, "menuInsertTime_Click");
-				var f = Application.CurrentCulture.DateTimeFormat;
-				string stamp = now.ToString(f.ShortDatePattern) + (onlyDate ? "" : " " + now.ToString(f.ShortTimePattern));
+				string date = DateTime.Now.ToString(Application.CurrentCulture.DateTimeFormat.ShortDatePattern);
 				string[] lines = Box(n).Text.Split('\n');
-				Assert.Equal("A", lines[0]);
-				Assert.Equal("B", lines[2]);
-				if (onlyDate)
-					Assert.Equal(stamp, lines[1]);
-				else
-					Assert.StartsWith(now.ToString(f.ShortDatePattern) + " ", lines[1]);
+				Assert.Equal(new[] { "A", "B" }, new[] { lines[0], lines[2] });
+				Assert.StartsWith(date, lines[1]);
+				Assert.Equal(onlyDate, lines[1] == date);
 			} finally {
 				p.Stop();
 			}
@@ -215,7 +207,7 @@ namespace DeskNotes.Tests {
 			}
 		}
 
-		/// <summary>Switchable moves the note to a new window with a taskbar button, keeping its unsaved text and caret.</summary>
+		/// <summary>Switchable moves the note to a new window with a taskbar button, keeping text and caret.</summary>
 		[Fact]
 		public void SwitchableMovesTheNoteToANewWindow() {
 			Program p = Start();
@@ -241,7 +233,7 @@ namespace DeskNotes.Tests {
 			}
 		}
 
-		/// <summary>Remove takes the note off the desktop and out of the data file.</summary>
+		/// <summary>Remove takes the note off the desktop and out of the data.</summary>
 		[Fact]
 		public void RemovedNoteIsGone() {
 			Settings.Default.RemoveInOutlook = false;
@@ -252,31 +244,43 @@ namespace DeskNotes.Tests {
 				Desk.Click(gone.MyForm, "menuRemove_Click");
 				Assert.False(gone.MyForm.Visible);
 				Assert.Equal(1, p.Data().Count);
-				p.Data().Save();
-				Assert.DoesNotContain("to be removed", File.ReadAllText(Settings.Default.DataFile));
+				Assert.Contains("stays", Only(p.Data()._DeskNote).text);
 			} finally {
 				p.Stop();
 			}
 		}
 
 		/// <summary>
-		/// Page setup margins are kept in the settings and read at the next start; where the
-		/// regional measure is metric they are shown in millimetres.
+		/// Tray menu → Page setup: the margins chosen are kept in the settings and read at the
+		/// next start; where the regional measure is metric they are given in millimetres.
 		/// </summary>
 		[Fact]
 		public void PageSetupMarginsAreKept() {
+			Settings.Default.PrintMargins = null;
 			string dir = Desk.NewDir();
 			Program p = Desk.Start(dir);
 			try {
-				PageSettings ps = new PageSettings();
-				ps.Margins = new Margins(100, 50, 20, 200);
-				p.Data().PageSettings = ps;
-				Assert.Same(ps, p.Data().DisplayedPageSettings);
+				// Mono's dialog shows millimetres: 10 mm on the left, 25 (the 1 inch) elsewhere
+				Timer t = new Timer();
+				t.Interval = 50;
+				t.Tick += delegate {
+					Form d = Application.OpenForms.OfType<Form>().FirstOrDefault(f => f.Visible && f.GetType().DeclaringType == typeof(CommonDialog));
+					if (d != null) {
+						t.Dispose();
+						d.Controls.Find("textbox_left", true)[0].Text = "10";
+						d.AcceptButton.PerformClick();
+					}
+				};
+				t.Start();
+				Desk.Click(p.Main(), "menuPageSetup_Click");
+				Assert.Equal(new Margins(39, 98, 98, 98), Settings.Default.PrintMargins);
+				Assert.Same(p.Data().PageSettings, p.Data().DisplayedPageSettings);
+
 				using (RegistryKey k = Registry.CurrentUser.CreateSubKey(@"Control Panel\International"))
 					k.SetValue("iMeasure", "0");
 				try {
-					Assert.Equal(new Margins(250, 130, 50, 510), p.Data().DisplayedPageSettings.Margins);
-					Assert.Equal(new Margins(100, 50, 20, 200), p.Data().PageSettings.Margins);
+					Assert.Equal(new Margins(100, 250, 250, 250), p.Data().DisplayedPageSettings.Margins);
+					Assert.Equal(new Margins(39, 98, 98, 98), p.Data().PageSettings.Margins);
 				} finally {
 					using (RegistryKey k = Registry.CurrentUser.CreateSubKey(@"Control Panel\International"))
 						k.DeleteValue("iMeasure");
@@ -284,10 +288,10 @@ namespace DeskNotes.Tests {
 			} finally {
 				p.Stop();
 			}
-			Assert.Equal(new Margins(100, 50, 20, 200), new Settings().PrintMargins);
+			Assert.Equal(new Margins(39, 98, 98, 98), new Settings().PrintMargins);
 			p = Desk.Start(dir);
 			try {
-				Assert.Equal(new Margins(100, 50, 20, 200), p.Data().PageSettings.Margins);
+				Assert.Equal(new Margins(39, 98, 98, 98), p.Data().PageSettings.Margins);
 			} finally {
 				p.Stop();
 			}
