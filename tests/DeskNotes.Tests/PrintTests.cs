@@ -74,39 +74,48 @@ namespace DeskNotes.Tests {
 
 		[Fact]
 		public void PrintANoteReachesThePrinter() {
-			// the printer stand-in (cups-pdf) writes each job as a PDF under ~/PDF of the user in /etc/passwd
-			string home = File.ReadAllLines("/etc/passwd").Select(l => l.Split(':')).First(f => f[0] == Environment.UserName)[5];
-			string pdf = Path.Combine(home, "PDF");
 			string token = "Note" + Guid.NewGuid().ToString("N").Substring(0, 8);
-			DateTime start = DateTime.Now.AddSeconds(-1);
 			Properties.Settings.Default.ShowInitialDeskNote = false;
 			Program p = Desk.Start(Desk.NewDir());
 			try {
 				Note note = p.Data().CreateNewNote("Print " + token, new Rectangle(100, 100, 200, 200));
-				Timer t = new Timer();
-				t.Interval = 50;
-				t.Tick += delegate {
-					Form print = Application.OpenForms.OfType<Form>().FirstOrDefault(f => f.Visible && f.GetType().DeclaringType == typeof(CommonDialog));
-					if (print != null) {
-						t.Dispose();
-						print.AcceptButton.PerformClick();
-					}
-				};
-				t.Start();
-				Desk.Click(note.MyForm, "menuPrint_Click");
-				string printed = null;
-				for (int i = 0; i < 120 && printed == null; i++) {
-					Desk.Pump();
-					System.Threading.Thread.Sleep(500);
-					if (Directory.Exists(pdf))
-						printed = Directory.GetFiles(pdf).Where(f => File.GetLastWriteTime(f) > start).Select(PdfText).FirstOrDefault(text => text.Contains(token));
-				}
-				Assert.NotNull(printed);
+				string printed = Printed(token, delegate { Desk.Click(note.MyForm, "menuPrint_Click"); });
 				// the whole page is on the paper, down to the page number
 				Assert.Contains(string.Format(MainResource.GetString("PAGE"), 1), printed);
 			} finally {
 				p.Stop();
 			}
+		}
+
+		/// <summary>
+		/// Runs <paramref name="print"/>, accepts the print dialog it opens and gives the text of the
+		/// job that holds <paramref name="token"/>.
+		/// </summary>
+		internal static string Printed(string token, Action print) {
+			// the printer stand-in (cups-pdf) writes each job as a PDF under ~/PDF of the user in /etc/passwd
+			string home = File.ReadAllLines("/etc/passwd").Select(l => l.Split(':')).First(f => f[0] == Environment.UserName)[5];
+			string pdf = Path.Combine(home, "PDF");
+			DateTime start = DateTime.Now.AddSeconds(-1);
+			Timer t = new Timer();
+			t.Interval = 50;
+			t.Tick += delegate {
+				Form dlg = Application.OpenForms.OfType<Form>().FirstOrDefault(f => f.Visible && f.GetType().DeclaringType == typeof(CommonDialog));
+				if (dlg != null) {
+					t.Dispose();
+					dlg.AcceptButton.PerformClick();
+				}
+			};
+			t.Start();
+			print();
+			string printed = null;
+			for (int i = 0; i < 120 && printed == null; i++) {
+				Desk.Pump();
+				System.Threading.Thread.Sleep(500);
+				if (Directory.Exists(pdf))
+					printed = Directory.GetFiles(pdf).Where(f => File.GetLastWriteTime(f) > start).Select(PdfText).FirstOrDefault(text => text.Contains(token));
+			}
+			Assert.NotNull(printed);
+			return printed;
 		}
 
 		static string PdfText(string file) {

@@ -1,0 +1,184 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using DeskNotes.Properties;
+using Microsoft.Win32;
+using Xunit;
+
+namespace DeskNotes.Tests {
+	public class MoreJobTests {
+		static Program Start() {
+			Settings.Default.ShowInitialDeskNote = false;
+			return Desk.Start(Desk.NewDir());
+		}
+
+		static Note New(Program p, string text, int x) {
+			return p.Data().CreateNewNote(text, new Rectangle(x, 100, 200, 150));
+		}
+
+		static void Pump(int times) {
+			for (int i = 0; i < times; i++) {
+				Desk.Pump();
+				System.Threading.Thread.Sleep(20);
+			}
+		}
+
+		/// <summary>
+		/// Settings of version 1.5 in the registry and none of this version: the start offers to
+		/// copy the old files; Copy uses the copies, Cancel and then Yes keeps using the old files.
+		/// </summary>
+		[Theory]
+		[InlineData(true)]
+		[InlineData(false)]
+		public void OldVersionsFilesAreCopiedOrKept(bool copy) {
+			string old = Desk.NewDir(), dir = Desk.NewDir();
+			Settings.Default.ShowInitialDeskNote = false;
+			Program p = Desk.Start(old);
+			New(p, "old note", 100);
+			p.Stop();
+			new DeskNotesData().CreateArchiveFile(Path.Combine(old, "archive.xml"));
+
+			Settings s = Settings.Default;
+			s.DataFile = s.ArchiveFile = "";
+			s.SearchableArchiveUrl = Path.Combine(dir, "index.xml");
+			s.Save();
+			string key = MainResource.GetString("REGISTRY_KEY");
+			using (RegistryKey k = Registry.CurrentUser.CreateSubKey(key)) {
+				k.SetValue("DataFile", Path.Combine(old, "notes.xml"));
+				k.SetValue("ArchiveFile", Path.Combine(old, "archive.xml"));
+			}
+			string data = Path.Combine(dir, "copy.xml"), archive = Path.Combine(dir, "copyarchive.xml");
+			Desk.OnDialog<UpgradeDataStorageDlg>(d => {
+				d.storageControl.DataFileName = data;
+				d.storageControl.ArchiveFileName = archive;
+				d.DialogResult = copy ? DialogResult.OK : DialogResult.Cancel;
+				if (!copy)
+					Desk.OnDialog<Form>(m => {
+						if (m.GetType().Name == "MessageBoxForm")
+							m.DialogResult = DialogResult.Yes;
+					});
+			});
+			try {
+				p = new Program();
+			} finally {
+				Registry.CurrentUser.DeleteSubKeyTree(key);
+			}
+			try {
+				Assert.Equal(copy ? data : Path.Combine(old, "notes.xml"), s.DataFile);
+				Assert.Equal(copy ? archive : Path.Combine(old, "archive.xml"), s.ArchiveFile);
+				Assert.Equal(copy, File.Exists(data) && File.Exists(archive));
+				Assert.Contains("old note", p.Data()._DeskNote.Rows.Cast<DeskNoteDB.DeskNoteRow>().Single().text);
+			} finally {
+				p.Stop();
+			}
+		}
+
+		/// <summary>A new note from the tray menu and from a double-click on the tray icon.</summary>
+		[Fact]
+		public void NewNoteFromTrayMenuAndIconDoubleClick() {
+			Program p = Start();
+			try {
+				MainForm m = p.Main();
+				Desk.Get<ToolStripMenuItem>(m, "newStripMenuItem").PerformClick();
+				Assert.Equal(1, p.Data().Count);
+				Desk.Call(m.ni, "OnDoubleClick", EventArgs.Empty);
+				Assert.Equal(2, p.Data().Count);
+				foreach (DeskNoteDB.DeskNoteRow row in p.Data()._DeskNote.Rows)
+					Assert.Contains(MainResource.GetString("FIRST_NOTE"), row.text);
+			} finally {
+				p.Stop();
+			}
+		}
+
+		/// <summary>A left click on the tray icon activates the visible notes, the last active one last.</summary>
+		[Fact]
+		public void IconClickBringsVisibleNotesForwardLastActiveLast() {
+			Program p = Start();
+			try {
+				Note a = New(p, "a", 100), b = New(p, "b", 320), c = New(p, "c", 540);
+				Desk.Click(c.MyForm, "menuHide_Click");
+				b.MyForm.Activate();
+				Pump(20);
+				Assert.Same(b.MyForm, p.Data().LastActiveForm);
+				var order = new System.Collections.Generic.List<string>();
+				foreach (Note n in new[] { a, b, c })
+					n.MyForm.Activated += delegate(object o, EventArgs e) { order.Add(((NoteForm)o).TextEx); };
+				Desk.Call(p.Main().ni, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+				Pump(20);
+				Assert.Equal(new[] { "a", "b" }, order);
+				Assert.Same(b.MyForm, p.Data().LastActiveForm);
+				Assert.False(c.MyForm.Visible);
+			} finally {
+				p.Stop();
+			}
+		}
+
+		/// <summary>Tray menu → Print all: every note reaches the printer.</summary>
+		[Fact]
+		public void PrintAllReachesThePrinter() {
+			string token = "All" + Guid.NewGuid().ToString("N").Substring(0, 8);
+			Program p = Start();
+			try {
+				New(p, "First " + token, 100);
+				New(p, "Second " + token, 320);
+				string printed = PrintTests.Printed(token, delegate {
+					Desk.Get<ToolStripMenuItem>(p.Main(), "printAllStripMenuItem").PerformClick();
+				});
+				Assert.Contains("First " + token, printed);
+				Assert.Contains("Second " + token, printed);
+			} finally {
+				p.Stop();
+			}
+		}
+
+		/// <summary>Help opens DeskNotes.html beside the program in the help viewer; About shows and Close hides the window.</summary>
+		[Fact]
+		public void HelpAndAbout() {
+			string dir = Desk.NewDir(), viewer = Path.Combine(dir, "viewer.sh"), got = Path.Combine(dir, "got.txt");
+			File.WriteAllText(viewer, "#!/bin/sh\necho \"$PWD\" \"$1\" > " + got + "\n");
+			System.Diagnostics.Process.Start("chmod", "+x " + viewer).WaitForExit();
+			Environment.SetEnvironmentVariable("MONO_HELP_VIEWER", viewer);
+			Program p = Start();
+			try {
+				MainForm m = p.Main();
+				Pump(10);
+				Desk.Get<ToolStripMenuItem>(m, "menuHelp").PerformClick();
+				for (int i = 0; i < 100 && !File.Exists(got); i++)
+					Pump(1);
+				Assert.Equal(new[] { Environment.CurrentDirectory, "DeskNotes.html" }, File.ReadAllText(got).Trim().Split(' '));
+				Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(typeof(Program).Assembly.Location), "DeskNotes.html")));
+
+				Assert.False(m.Visible);
+				Desk.Get<ToolStripMenuItem>(m, "aboutStripMenuItem").PerformClick();
+				Assert.True(m.Visible && m.ShowInTaskbar);
+				Assert.NotEmpty(Desk.Get<Label>(m, "lblVersion").Text);
+				Desk.Get<Button>(m, "btnClose").PerformClick();
+				Assert.False(m.Visible || m.ShowInTaskbar);
+			} finally {
+				Environment.SetEnvironmentVariable("MONO_HELP_VIEWER", null);
+				p.Stop();
+			}
+		}
+
+		/// <summary>Note menu → Remove reminder clears the alarm, stops its timer and hides the reminder panel.</summary>
+		[Fact]
+		public void RemoveReminder() {
+			Program p = Start();
+			try {
+				Note n = New(p, "remind me", 100);
+				n.Alarm = DateTime.Now.AddHours(1);
+				n.MyForm.SetTimer();
+				n.MyForm.SetAlarmToolbar();
+				Assert.True(Desk.Get<Panel>(n.MyForm, "panel").Visible);
+				Desk.Get<ToolStripMenuItem>(n.MyForm, "removeReminderStripMenuItem").PerformClick();
+				Assert.False(n.HasAlarm);
+				Assert.False(Desk.Get<System.Timers.Timer>(n.MyForm, "timer1").Enabled);
+				Assert.False(Desk.Get<Panel>(n.MyForm, "panel").Visible);
+			} finally {
+				p.Stop();
+			}
+		}
+	}
+}
