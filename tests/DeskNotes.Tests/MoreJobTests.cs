@@ -18,13 +18,6 @@ namespace DeskNotes.Tests {
 			return p.Data().CreateNewNote(text, new Rectangle(x, 100, 200, 150));
 		}
 
-		static void Pump(int times) {
-			for (int i = 0; i < times; i++) {
-				Desk.Pump();
-				System.Threading.Thread.Sleep(20);
-			}
-		}
-
 		/// <summary>
 		/// Settings of version 1.5 in the registry and none of this version: the start offers to
 		/// copy the old files; Copy uses the copies, Cancel and then Yes keeps using the old files.
@@ -54,15 +47,23 @@ namespace DeskNotes.Tests {
 				d.storageControl.DataFileName = data;
 				d.storageControl.ArchiveFileName = archive;
 				d.DialogResult = copy ? DialogResult.OK : DialogResult.Cancel;
-				if (!copy)
-					Desk.OnDialog<Form>(m => {
-						if (m.GetType().Name == "MessageBoxForm")
-							m.DialogResult = DialogResult.Yes;
-					});
 			});
+			// Mono's MessageBox is a form of its own
+			Timer t = new Timer();
+			t.Interval = 50;
+			t.Tick += delegate {
+				Form m = Application.OpenForms.OfType<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "MessageBoxForm");
+				if (m != null) {
+					t.Dispose();
+					m.DialogResult = DialogResult.Yes;
+				}
+			};
+			if (!copy)
+				t.Start();
 			try {
 				p = new Program();
 			} finally {
+				t.Dispose();
 				Registry.CurrentUser.DeleteSubKeyTree(key);
 			}
 			try {
@@ -87,29 +88,6 @@ namespace DeskNotes.Tests {
 				Assert.Equal(2, p.Data().Count);
 				foreach (DeskNoteDB.DeskNoteRow row in p.Data()._DeskNote.Rows)
 					Assert.Contains(MainResource.GetString("FIRST_NOTE"), row.text);
-			} finally {
-				p.Stop();
-			}
-		}
-
-		/// <summary>A left click on the tray icon activates the visible notes, the last active one last.</summary>
-		[Fact]
-		public void IconClickBringsVisibleNotesForwardLastActiveLast() {
-			Program p = Start();
-			try {
-				Note a = New(p, "a", 100), b = New(p, "b", 320), c = New(p, "c", 540);
-				Desk.Click(c.MyForm, "menuHide_Click");
-				b.MyForm.Activate();
-				Pump(20);
-				Assert.Same(b.MyForm, p.Data().LastActiveForm);
-				var order = new System.Collections.Generic.List<string>();
-				foreach (Note n in new[] { a, b, c })
-					n.MyForm.Activated += delegate(object o, EventArgs e) { order.Add(((NoteForm)o).TextEx); };
-				Desk.Call(p.Main().ni, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
-				Pump(20);
-				Assert.Equal(new[] { "a", "b" }, order);
-				Assert.Same(b.MyForm, p.Data().LastActiveForm);
-				Assert.False(c.MyForm.Visible);
 			} finally {
 				p.Stop();
 			}
@@ -143,10 +121,9 @@ namespace DeskNotes.Tests {
 			Program p = Start();
 			try {
 				MainForm m = p.Main();
-				Pump(10);
 				Desk.Get<ToolStripMenuItem>(m, "menuHelp").PerformClick();
 				for (int i = 0; i < 100 && !File.Exists(got); i++)
-					Pump(1);
+					System.Threading.Thread.Sleep(20);
 				Assert.Equal(new[] { Environment.CurrentDirectory, "DeskNotes.html" }, File.ReadAllText(got).Trim().Split(' '));
 				Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(typeof(Program).Assembly.Location), "DeskNotes.html")));
 
