@@ -124,8 +124,10 @@ namespace DeskNotes.Tests {
 				Desk.Get<ToolStripMenuItem>(m, "menuHelp").PerformClick();
 				for (int i = 0; i < 100 && !File.Exists(got); i++)
 					System.Threading.Thread.Sleep(20);
-				Assert.Equal(new[] { Environment.CurrentDirectory, "DeskNotes.html" }, File.ReadAllText(got).Trim().Split(' '));
-				Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(typeof(Program).Assembly.Location), "DeskNotes.html")));
+				string[] pwdAndFile = File.ReadAllText(got).Trim().Split(' ');
+				string help = Path.Combine(pwdAndFile[0], pwdAndFile[1]);
+				Assert.Equal(Path.Combine(Path.GetDirectoryName(typeof(Program).Assembly.Location), "DeskNotes.html"), help);
+				Assert.True(File.Exists(help));
 
 				Assert.False(m.Visible);
 				Desk.Get<ToolStripMenuItem>(m, "aboutStripMenuItem").PerformClick();
