@@ -5,4 +5,6 @@ set -euo pipefail
 here=$(cd "$(dirname "$0")" && pwd)
 
 "$here/printer.sh"
-MONO_IOMAP=all exec mono "$here/../src/bin/Debug/net48/DeskNotes.exe" "$@"
+# The program's own folder, where the help page DeskNotes.html lies
+cd "$here/../src/bin/Debug/net48"
+MONO_IOMAP=all exec mono DeskNotes.exe "$@"
