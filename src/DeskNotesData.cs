@@ -823,7 +823,7 @@ namespace DeskNotes
                     else
                     {
                         // This is always true in the else branch. With several OnTop notes only
-                        // the last one seen gets a form, and it gets no Bounds from its Position.
+                        // the last one seen gets a form.
                         if (n.OnTop)
                             topMostNote = n;
                     }
@@ -832,6 +832,7 @@ namespace DeskNotes
                 {
                     NoteForm topNoteForm = new NoteForm(topMostNote.Switchable);
                     topNoteForm.NoteData = topMostNote;
+                    topNoteForm.Bounds = topMostNote.Position;
                     topNoteForm.Show();
                 }
             }
@@ -854,6 +855,7 @@ namespace DeskNotes
                 s.NewSwitchable);
             NoteForm newForm = new NoteForm(n.Switchable);
             newForm.NoteData = n;
+            newForm.Bounds = n.Position;
             n.DataHandler = this;
             notes.Add(n);
             // The note goes into the list and the data set before the form is shown, so

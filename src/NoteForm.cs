@@ -677,7 +677,7 @@ namespace DeskNotes {
                note.Position.Width,
                note.Position.Height,
                WinImports.SWP_NOZORDER | WinImports.SWP_FRAMECHANGED);
-            this.Height = note.Position.Height;
+            this.Bounds = note.Position;
             this.txtNote.Height = note.Position.Height - 2;
 
             TopMost = note.OnTop;

@@ -40,6 +40,7 @@ static struct window *find(void *handle)
 			return w;
 	w = calloc(1, sizeof *w);
 	w->handle = handle;
+	w->style = 0x00C40000;	/* a window not seen yet has WS_CAPTION | WS_THICKFRAME, as note windows are created */
 	w->next = windows;
 	windows = w;
 	return w;
@@ -75,8 +76,14 @@ int SetWindowPos(void *hWnd, void *hWndInsertAfter, int x, int y, int cx, int cy
 	static int (*moveResize)(void *, unsigned long, int, int, unsigned int, unsigned int);
 	static int (*flush)(void *);
 	static int (*xfree)(void *);
+	static unsigned long (*internAtom)(void *, const char *, int);
+	static int (*getProperty)(void *, unsigned long, unsigned long, long, long, int, unsigned long,
+		unsigned long *, int *, unsigned long *, unsigned long *, long **);
 	unsigned long root, parent, *children = NULL;
 	unsigned int count;
+	unsigned long type, n, after;
+	int format;
+	long *frame = NULL;
 
 	if (display == NULL) {
 		void *x11 = dlopen("libX11.so.6", RTLD_LAZY);
@@ -88,6 +95,8 @@ int SetWindowPos(void *hWnd, void *hWndInsertAfter, int x, int y, int cx, int cy
 		moveResize = dlsym(x11, "XMoveResizeWindow");
 		flush = dlsym(x11, "XFlush");
 		xfree = dlsym(x11, "XFree");
+		internAtom = dlsym(x11, "XInternAtom");
+		getProperty = dlsym(x11, "XGetWindowProperty");
 		display = openDisplay(NULL);
 		if (display == NULL)
 			return 1;
@@ -96,6 +105,15 @@ int SetWindowPos(void *hWnd, void *hWndInsertAfter, int x, int y, int cx, int cy
 		return 1;
 	if (children != NULL)
 		xfree(children);
+	/* A window that a window manager frames (jwm): Mono's Bounds of it start at the frame's corner
+	   and end at the bottom of the window inside, so the frame's sides and top come off the size. */
+	if (getProperty(display, parent, internAtom(display, "_NET_FRAME_EXTENTS", 0), 0, 4, 0, 6 /* XA_CARDINAL */,
+			&type, &format, &n, &after, &frame) == 0 && n == 4) {
+		cx -= frame[0] + frame[1];
+		cy -= frame[2];
+	}
+	if (frame != NULL)
+		xfree(frame);
 	moveResize(display, parent == root ? (unsigned long)hWnd : parent, x, y, cx, cy);
 	flush(display);
 	return 1;

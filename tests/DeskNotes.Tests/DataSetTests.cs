@@ -53,6 +53,9 @@ namespace DeskNotes.Tests {
 				Assert.Equal(alarm, first.Alarm);
 				Assert.False(second.HasAlarm);
 				Assert.Equal(new Rectangle(300, 40, 180, 120), second.Position);
+				// saved again, the note keeps its rectangle
+				Desk.Click(first.MyForm, "menuSave_Click");
+				Assert.Equal(new Rectangle(10, 20, 200, 150), first.Position);
 
 				// a note made after the reload gets an ID of its own
 				p.Data().CreateNewNote("third note", Note.DefaultPosition);

@@ -195,6 +195,12 @@ namespace DeskNotes.Tests {
 				Assert.Equal(count + 1, p.Data().Count);
 				Note c = Desk.Get<System.Collections.Generic.List<Note>>(p.Data(), "notes").Last();
 				Assert.Equal(new Point(b.MyForm.Left + 50, b.MyForm.Top + 30), c.Position.Location);
+				// the new window, without its frame, is where its note says
+				for (int i = 0; i < 20; i++) {
+					Desk.Pump();
+					System.Threading.Thread.Sleep(20);
+				}
+				Assert.Equal(c.Position, Desk.Get<Rectangle>(c.MyForm, "BoundsNoBorder"));
 				Assert.Equal(MainResource.GetString("FIRST_NOTE"), c.MyForm.TextEx);
 				Assert.False(b.MyForm.TopMost);
 				c.MyForm.NoteForm_Deactivate(null, EventArgs.Empty);
