@@ -610,6 +610,7 @@ namespace DeskNotes {
 					// Only notes that already have an entry ID are synchronized.
 					if(note.OutlookEntryID != null) {
 						note.SynchronizeOutlook(this, ref result);
+						note.MyForm.textChanged = false;
 						if(SynchronizationConflictDlg.Result.Cancel == result) return;
 					}
 				}

@@ -857,10 +857,10 @@ namespace DeskNotes
 						UpdateDataSet();
 						break;
 					case SynchronizationConflictDlg.Result.Merge:
-						// Merged text is this note's stored text, a stamped separator line and the
+						// Merged text is this note's plain text, a stamped separator line and the
 						// Outlook body; the same string is written to both sides so they match
 						// afterwards.
-						StringBuilder sb = new StringBuilder(this.Text);
+						StringBuilder sb = new StringBuilder(this.MyForm.TextEx);
 						sb.Append("\r\n");
 						sb.AppendFormat(Resources.AppResource.OutlookMergedText, DateTime.Now.ToShortDateString(), DateTime.Now.ToShortTimeString());
 						sb.Append("\r\n");

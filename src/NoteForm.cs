@@ -30,7 +30,7 @@ namespace DeskNotes {
       private bool ControlDown = false;
       private bool WasMoved = false;
       private bool MoveOperation = false;
-      private bool textChanged = false;
+      internal bool textChanged = false;
       private static int INDENT = 10;
       internal bool sendBack = true;
       internal ColoredTrayIcon coloredIcon = new ColoredTrayIcon();

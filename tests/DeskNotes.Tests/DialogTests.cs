@@ -165,5 +165,29 @@ namespace DeskNotes.Tests {
 				p.Stop();
 			}
 		}
+
+		/// <summary>A conflict answered with Merge leaves the same plain text on both sides: note, stamped line, Outlook.</summary>
+		[Fact]
+		public void ConflictAnsweredWithMergeLeavesThePlainTextOnBothSides() {
+			string dir = Desk.NewDir(), outlook = Path.Combine(dir, "outlook");
+			Environment.SetEnvironmentVariable("DESKNOTES_OUTLOOK_DIR", outlook);
+			Program p = Desk.Start(dir);
+			try {
+				Note n = p.Data().CreateNewNote("milk", Note.DefaultPosition);
+				Desk.Click(n.MyForm, "menuSaveInOutlook_Click");
+				string item = Path.Combine(outlook, n.OutlookEntryID + ".txt");
+				Desk.Get<RichTextBox>(n.MyForm, "txtNote").Text = "milk and bread";
+				File.WriteAllText(item, File.ReadAllText(item).TrimEnd() + " and eggs");
+				File.SetLastWriteTime(item, DateTime.Now.AddMinutes(1));
+				Desk.OnDialog<SynchronizationConflictDlg>(d => Desk.Get<Button>(d, "btnMerge").PerformClick());
+				Desk.Click(n.MyForm, "menuSaveInOutlook_Click");
+				string[] lines = n.MyForm.TextEx.Split(new[] { "\r\n" }, StringSplitOptions.None);
+				Assert.Equal(new[] { "milk and bread", lines[1], "milk and eggs" }, lines);
+				Assert.StartsWith("--- Merged with Outlook ", lines[1]);
+				Assert.EndsWith("\r\n\r\n" + n.MyForm.TextEx, File.ReadAllText(item));
+			} finally {
+				p.Stop();
+			}
+		}
 	}
 }

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Windows.Forms;
 using DeskNotes.Properties;
 using Xunit;
 
@@ -30,17 +32,39 @@ namespace DeskNotes.Tests {
 			} finally { p.Stop(); }
 		}
 
+		/// <summary>
+		/// Synchronise all takes a text changed in Outlook; the note, left alone then, takes the
+		/// next change made in Outlook as well, without a conflict dialog.
+		/// </summary>
 		[Fact]
 		public void SynchronizeAllTakesTheTextChangedInOutlook() {
 			Program p = StartWithOutlook();
+			int asked = 0;
+			Timer t = new Timer();
+			t.Interval = 50;
+			t.Tick += delegate {
+				SynchronizationConflictDlg d = Application.OpenForms.OfType<SynchronizationConflictDlg>().FirstOrDefault(f => f.Visible);
+				if (d != null) {
+					asked++;
+					d.DialogResult = DialogResult.Cancel;
+				}
+			};
 			try {
 				Note note = p.Data().CreateNewNote("call Anna", Note.DefaultPosition);
 				string item = Copy(note);
 				File.WriteAllText(item, File.ReadAllText(item).Replace("call Anna", "call Anna at noon"));
-				File.SetLastWriteTime(item, DateTime.Now.AddMinutes(1));
+				// not later than now: the note's deactivation below comes after the time it takes
+				File.SetLastWriteTime(item, DateTime.Now);
 				Desk.Click(p.Main(), "menuSyncAll_Click");
 				Assert.Equal("call Anna at noon", note.MyForm.TextEx.TrimEnd());
-			} finally { p.Stop(); }
+				note.MyForm.NoteForm_Deactivate(null, EventArgs.Empty);
+				File.WriteAllText(item, File.ReadAllText(item).Replace("at noon", "at one"));
+				File.SetLastWriteTime(item, DateTime.Now.AddMinutes(1));
+				t.Start();
+				Desk.Click(p.Main(), "menuSyncAll_Click");
+				Assert.Equal(0, asked);
+				Assert.Equal("call Anna at one", note.MyForm.TextEx.TrimEnd());
+			} finally { t.Dispose(); p.Stop(); }
 		}
 
 		[Fact]
