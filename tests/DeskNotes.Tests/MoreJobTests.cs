@@ -37,7 +37,10 @@ namespace DeskNotes.Tests {
 			s.DataFile = s.ArchiveFile = "";
 			s.SearchableArchiveUrl = Path.Combine(dir, "index.xml");
 			s.Save();
-			string key = MainResource.GetString("REGISTRY_KEY");
+			string key = MainResource.GetString("REGISTRY_KEY"), created = key;
+			// The keys above it that the test creates go too, so that no later start finds them
+			while (created.Contains("\\") && Registry.CurrentUser.OpenSubKey(created.Remove(created.LastIndexOf('\\'))) == null)
+				created = created.Remove(created.LastIndexOf('\\'));
 			using (RegistryKey k = Registry.CurrentUser.CreateSubKey(key)) {
 				k.SetValue("DataFile", Path.Combine(old, "notes.xml"));
 				k.SetValue("ArchiveFile", Path.Combine(old, "archive.xml"));
@@ -64,7 +67,7 @@ namespace DeskNotes.Tests {
 				p = new Program();
 			} finally {
 				t.Dispose();
-				Registry.CurrentUser.DeleteSubKeyTree(key);
+				Registry.CurrentUser.DeleteSubKeyTree(created);
 			}
 			try {
 				Assert.Equal(copy ? data : Path.Combine(old, "notes.xml"), s.DataFile);
