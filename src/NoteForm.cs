@@ -971,13 +971,14 @@ namespace DeskNotes {
 
       /// <summary>
       /// Only a future alarm arms the timer. The interval is the remaining time in milliseconds,
-      /// and because AutoReset is false the timer fires once.
+      /// at most int.MaxValue (about 24.8 days), the most the timer takes, and because AutoReset
+      /// is false the timer fires once.
       /// </summary>
       internal void SetTimer() {
          if (note.HasAlarm) {
             if (note.Alarm > System.DateTime.Now) {
                TimeSpan countDown = note.Alarm - System.DateTime.Now;
-               timer1.Interval = countDown.TotalMilliseconds;
+               timer1.Interval = Math.Min(countDown.TotalMilliseconds, int.MaxValue);
                timer1.Enabled = true;
             }
          }
@@ -1393,10 +1394,14 @@ namespace DeskNotes {
 
       /// <summary>
       /// The SynchronizingObject is this form, so Elapsed is raised through the form. Invoke then
-      /// calls Alarmed on the UI thread.
+      /// calls Alarmed on the UI thread. While the alarm is still ahead, the timer is set again
+      /// for the rest of the wait.
       /// </summary>
       private void timer1_Elapsed(System.Object sender, System.Timers.ElapsedEventArgs e) {
-         this.Invoke(invocation);
+         if (note.Alarm > System.DateTime.Now)
+            SetTimer();
+         else
+            this.Invoke(invocation);
       }
 
       public delegate void ElapsedInvoke();

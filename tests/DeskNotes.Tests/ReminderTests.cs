@@ -107,6 +107,44 @@ namespace DeskNotes.Tests {
 			}
 		}
 
+		// The wait is longer than the timer can take at once: when the timer runs out first, the
+		// reminder does not show; the timer is set again for the rest.
+		[Fact]
+		public void ReminderAMonthAheadIsKeptAndWaits() {
+			string dir = Desk.NewDir();
+			DateTime at = DateTime.Today.AddDays(30).AddHours(9);
+			Program p = Desk.Start(dir);
+			try {
+				Note note = p.Data().CreateNewNote("Renew the lease", Note.DefaultPosition);
+				Desk.OnDialog<AlarmDialog>(d => {
+					d.Alarm = at;
+					d.DialogResult = DialogResult.OK;
+				});
+				Desk.Click(note.MyForm, "SetAlarm");
+			} finally {
+				p.Stop();
+			}
+
+			p = Desk.Start(dir);
+			try {
+				Note note = Desk.Get<System.Collections.Generic.List<Note>>(p.Data(), "notes").Single();
+				Assert.True(note.MyForm.Visible);
+				Assert.Equal(at, note.Alarm);
+				Assert.Equal(note.AlarmText, Desk.Get<ReminderControl>(note.MyForm, "reminder").Label);
+
+				System.Timers.Timer timer = Desk.Get<System.Timers.Timer>(note.MyForm, "timer1");
+				timer.Interval = 10;
+				for (int i = 0; i < 50; i++) {
+					Desk.Pump();
+					Thread.Sleep(10);
+				}
+				Assert.Empty(Application.OpenForms.OfType<NotifyForm>());
+				Assert.True(timer.Enabled);
+			} finally {
+				p.Stop();
+			}
+		}
+
 		[Fact]
 		public void TrayMenuListsEachNoteWithItsTitle() {
 			Program p = Desk.Start(Desk.NewDir());
