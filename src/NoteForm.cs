@@ -1716,7 +1716,7 @@ namespace DeskNotes {
       }
 
       /// <summary>
-      /// The note text goes into a mailto URL with only line feeds encoded. A failure also sets
+      /// The note text goes into a mailto URL encoded as a URI component. A failure also sets
       /// OutlookOK to false.
       /// </summary>
       private void menuEmail_Click(object sender, EventArgs e) {
@@ -1725,7 +1725,7 @@ namespace DeskNotes {
             mailStr.Append("mailto:?Subject=");
             mailStr.Append(AppResource.EMAIL_SUBJECT);
             mailStr.Append("&Body=");
-            mailStr.Append(TextEx.Replace("\n", "%0D%0A"));
+            mailStr.Append(Uri.EscapeDataString(TextEx.Replace("\n", "\r\n")));
             WinImports.ShellExecute(this.Handle, "open", mailStr.ToString(), null, null, 1);
          } catch (System.Exception exc) {
             string msgStr = string.Format(AppResource.EMAIL_ERROR, exc.Message);

@@ -38,14 +38,18 @@ namespace DeskNotes.Tests {
 			}
 		}
 
-		/// <summary>Note menu → E-mail opens a mailto: address with the subject and the note's text.</summary>
+		/// <summary>Note menu → E-mail opens a mailto: address with the subject and the note's whole text.</summary>
 		[Fact]
 		public void EmailPutsTheNoteIntoAMailtoAddress() {
 			Program p = Desk.Start(Desk.NewDir());
 			try {
-				Note n = p.Data().CreateNewNote("Buy milk\nand bread", Note.DefaultPosition);
+				Note n = p.Data().CreateNewNote("Buy milk & eggs\nand 100% bread", Note.DefaultPosition);
 				string said = Stderr(delegate { Desk.Click(n.MyForm, "menuEmail_Click"); });
-				Assert.Contains("ShellExecute: open mailto:?Subject=DeskNote&Body=Buy milk%0D%0Aand bread", said);
+				Assert.Contains("ShellExecute: open mailto:?Subject=DeskNote&Body=", said);
+				// as a mail program reads it: the fields split at '&', then decoded
+				string url = said.Substring(said.IndexOf("mailto:")).Split('\n')[0];
+				string body = Array.Find(url.Split('&'), f => f.StartsWith("Body=")).Substring(5);
+				Assert.Equal("Buy milk & eggs\r\nand 100% bread", Uri.UnescapeDataString(body));
 			} finally {
 				p.Stop();
 			}
