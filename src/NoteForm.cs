@@ -1189,6 +1189,7 @@ namespace DeskNotes {
                      float fontP_size = fontP.SizeInPoints + 2;
                      Font bigFont = new Font(fontP.Name, fontP_size, fontP.Style);
                      txtNote.SelectionFont = bigFont;
+                     textChanged = true;
                      return;
 
                  case (Keys.Subtract):
@@ -1200,6 +1201,7 @@ namespace DeskNotes {
                      float fontM_size = fontM.SizeInPoints - 2;
                      Font smallFont = new Font(fontM.Name, fontM_size, fontM.Style);
                      txtNote.SelectionFont = smallFont;
+                     textChanged = true;
                      return;
 
                  case (Keys.Z):
@@ -1977,6 +1979,7 @@ namespace DeskNotes {
          if (DialogResult.OK == fontDialog.ShowDialog()) {
             txtNote.SelectionFont = fontDialog.Font;
             txtNote.SelectionColor = fontDialog.Color;
+            textChanged = true;
          }
          // The dialog took focus, and deactivation removed the frame, so it is put back.
          SetResizableBorder();

@@ -154,6 +154,42 @@ namespace DeskNotes.Tests {
 			}
 		}
 
+		/// <summary>A font changed by Ctrl+plus or in the font dialog is stored by Ctrl+S.</summary>
+		[Fact]
+		public void FontChangeIsSavedByCtrlS() {
+			Program p = Start();
+			try {
+				Note n = New(p, "bigger");
+				Box(n).SelectAll();
+				Key(n, Keys.Control | Keys.Oemplus);
+				Key(n, Keys.Control | Keys.S);
+				Assert.Contains(@"\fs24", Stored());
+
+				Timer t = new Timer();
+				t.Interval = 50;
+				t.Tick += delegate {
+					Form dlg = Application.OpenForms.OfType<Form>().FirstOrDefault(f => f.Visible && f.GetType().DeclaringType == typeof(CommonDialog));
+					if (dlg != null) {
+						t.Dispose();
+						Desk.Get<FontDialog>(n.MyForm, "fontDialog").Font = new Font(FontFamily.GenericSansSerif, 20f);
+						dlg.AcceptButton.PerformClick();
+					}
+				};
+				t.Start();
+				Desk.Click(n.MyForm, "btnFont_Click");
+				Key(n, Keys.Control | Keys.S);
+				Assert.Contains(@"\fs40", Stored());
+			} finally {
+				p.Stop();
+			}
+		}
+
+		static string Stored() {
+			DeskNoteDB db = new DeskNoteDB();
+			db.ReadXml(Settings.Default.DataFile);
+			return Only(db._DeskNote).text;
+		}
+
 		/// <summary>Insert timestamp puts the date, with the time unless "insert only date", on its own line.</summary>
 		[Theory]
 		[InlineData(true)]
