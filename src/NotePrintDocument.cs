@@ -153,8 +153,12 @@ namespace DeskNotes
 
 			Graphics g = e.Graphics;
 			// Mono's printer graphics take a hundredth of an inch for a point: scale them to the page.
+			// Mono keeps one Graphics for the whole job, so the scale is set afresh on each page.
 			if ( !PrintController.IsPreview && Type.GetType("Mono.Runtime") != null )
+			{
+				g.ResetTransform();
 				g.ScaleTransform(0.72f, 0.72f);
+			}
 
 			// compute height of footer and dividers
 			footerHeight =(int) footerFont.GetHeight( g );

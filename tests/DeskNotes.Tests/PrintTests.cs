@@ -1,9 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Diagnostics;
 using System.Drawing.Printing;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using CoolPrintPreview;
 using Xunit;
@@ -87,11 +89,40 @@ namespace DeskNotes.Tests {
 			}
 		}
 
+		/// <summary>Every page of a note printed on three pages has its page number at the same place.</summary>
+		[Fact]
+		public void EveryPrintedPageHasItsFooterAtTheSamePlace() {
+			string token = "Long" + Guid.NewGuid().ToString("N").Substring(0, 8);
+			string rtf = @"{\rtf1\ansi{\fonttbl{\f0 Arial;}}\f0\fs20 " + token + string.Concat(Enumerable.Range(1, 150).Select(i => @"\par Line " + i)) + @"\par}";
+			Properties.Settings.Default.ShowInitialDeskNote = false;
+			Program p = Desk.Start(Desk.NewDir());
+			try {
+				Note note = p.Data().CreateNewNote(rtf, new Rectangle(100, 100, 200, 200));
+				string file = PrintedFile(token, delegate { Desk.Click(note.MyForm, "menuPrint_Click"); });
+				string[] pages = PdfText(file, "-dTextFormat=1").Split(new[] { "<page>" }, StringSplitOptions.RemoveEmptyEntries);
+				Assert.Equal(3, pages.Length);
+				// the height at which each page's number is written
+				List<string> footers = new List<string>();
+				for (int i = 0; i < pages.Length; i++)
+					foreach (Match span in Regex.Matches(pages[i], "<span bbox=\"\\d+ (\\d+) [^>]*>(.*?)</span>", RegexOptions.Singleline))
+						if (string.Concat(Regex.Matches(span.Groups[2].Value, " c=\"(.)\"").Cast<Match>().Select(c => c.Groups[1].Value)) == string.Format(MainResource.GetString("PAGE"), i + 1))
+							footers.Add(span.Groups[1].Value);
+				Assert.Equal(new[] { footers[0], footers[0], footers[0] }, footers);
+			} finally {
+				p.Stop();
+			}
+		}
+
 		/// <summary>
 		/// Runs <paramref name="print"/>, accepts the print dialog it opens and gives the text of the
 		/// job that holds <paramref name="token"/>.
 		/// </summary>
 		internal static string Printed(string token, Action print) {
+			return PdfText(PrintedFile(token, print), "");
+		}
+
+		/// <summary>As Printed, but gives the PDF file of the job.</summary>
+		static string PrintedFile(string token, Action print) {
 			// the printer stand-in (cups-pdf) writes each job as a PDF under ~/PDF of the user in /etc/passwd
 			string home = File.ReadAllLines("/etc/passwd").Select(l => l.Split(':')).First(f => f[0] == Environment.UserName)[5];
 			string pdf = Path.Combine(home, "PDF");
@@ -112,14 +143,15 @@ namespace DeskNotes.Tests {
 				Desk.Pump();
 				System.Threading.Thread.Sleep(500);
 				if (Directory.Exists(pdf))
-					printed = Directory.GetFiles(pdf).Where(f => File.GetLastWriteTime(f) > start).Select(PdfText).FirstOrDefault(text => text.Contains(token));
+					printed = Directory.GetFiles(pdf).Where(f => File.GetLastWriteTime(f) > start).FirstOrDefault(f => PdfText(f, "").Contains(token));
 			}
 			Assert.NotNull(printed);
 			return printed;
 		}
 
-		static string PdfText(string file) {
-			ProcessStartInfo gs = new ProcessStartInfo("gs", "-q -sDEVICE=txtwrite -o - \"" + file + "\"");
+		/// <summary>The text of a PDF; with -dTextFormat=1, each run of letters with its place.</summary>
+		static string PdfText(string file, string options) {
+			ProcessStartInfo gs = new ProcessStartInfo("gs", "-q -sDEVICE=txtwrite " + options + " -o - \"" + file + "\"");
 			gs.UseShellExecute = false;
 			gs.RedirectStandardOutput = true;
 			using (Process run = Process.Start(gs)) {
