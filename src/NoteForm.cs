@@ -1190,6 +1190,7 @@ namespace DeskNotes {
                      float fontP_size = fontP.SizeInPoints + 2;
                      Font bigFont = new Font(fontP.Name, fontP_size, fontP.Style);
                      txtNote.SelectionFont = bigFont;
+                     textChanged = true;
                      return;
 
                  case (Keys.Subtract):
@@ -1201,6 +1202,7 @@ namespace DeskNotes {
                      float fontM_size = fontM.SizeInPoints - 2;
                      Font smallFont = new Font(fontM.Name, fontM_size, fontM.Style);
                      txtNote.SelectionFont = smallFont;
+                     textChanged = true;
                      return;
 
                  case (Keys.Z):
@@ -1721,7 +1723,7 @@ namespace DeskNotes {
       }
 
       /// <summary>
-      /// The note text goes into a mailto URL with only line feeds encoded. A failure also sets
+      /// The note text goes into a mailto URL encoded as a URI component. A failure also sets
       /// OutlookOK to false.
       /// </summary>
       private void menuEmail_Click(object sender, EventArgs e) {
@@ -1730,7 +1732,7 @@ namespace DeskNotes {
             mailStr.Append("mailto:?Subject=");
             mailStr.Append(AppResource.EMAIL_SUBJECT);
             mailStr.Append("&Body=");
-            mailStr.Append(TextEx.Replace("\n", "%0D%0A"));
+            mailStr.Append(Uri.EscapeDataString(TextEx.Replace("\n", "\r\n")));
             WinImports.ShellExecute(this.Handle, "open", mailStr.ToString(), null, null, 1);
          } catch (System.Exception exc) {
             string msgStr = string.Format(AppResource.EMAIL_ERROR, exc.Message);
@@ -1982,6 +1984,7 @@ namespace DeskNotes {
          if (DialogResult.OK == fontDialog.ShowDialog()) {
             txtNote.SelectionFont = fontDialog.Font;
             txtNote.SelectionColor = fontDialog.Color;
+            textChanged = true;
          }
          // The dialog took focus, and deactivation removed the frame, so it is put back.
          SetResizableBorder();
