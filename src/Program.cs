@@ -36,7 +36,7 @@ namespace DeskNotes
 						case "/debug":
 						case "/DEBUG":
 						case "/Debug":
-							DeskNotesData.Debug = arg;
+							DeskNotesData.Debug = arg.Substring(1);
 							break;
 						case "/logfile":
 						case "/LOGFILE":
