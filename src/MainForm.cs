@@ -621,13 +621,13 @@ namespace DeskNotes {
 		private void menuAbout_Click(Object sender, EventArgs e) {
 			// The form doubles as the About window, and btnClose hides it again.
 			Visible = true;
-			ShowInTaskbar = true;
 			WindowState = FormWindowState.Normal;
+			ShowInTaskbar = true;
 		}
 
 		private void btnClose_Click(object sender, System.EventArgs e) {
-			Visible = false;
 			ShowInTaskbar = false;
+			Visible = false;
 		}
 
 		private void menuPageSetup_Click(object sender, System.EventArgs e) {
