@@ -61,7 +61,7 @@ namespace DeskNotes
         private bool groupFormsActivation;
 
         internal Color oldBackColor;
-        private Color oldTextColor;
+        internal Color oldTextColor;
         private Font oldFont;
         internal bool oldDataFiles;
 
@@ -537,6 +537,7 @@ namespace DeskNotes
                     oldBackColor = Properties.Settings.Default.BackgroundColor;
                     break;
                 case "TextColor":
+                    SetNotesTextColor();
                     oldTextColor = Properties.Settings.Default.TextColor;
                     break;
                 case "DataFile":
@@ -1241,9 +1242,9 @@ namespace DeskNotes
                 Color textColor = Properties.Settings.Default.TextColor;
                 foreach (Note note in notes)
                 {
-                    // This compares Color values with ==, which also looks at the colour name, not
-                    // only the ARGB value as SetNotesBackgroundColor does.
-                    if (note.TextColor == oldTextColor)
+                    // Only notes still showing the previous default colour follow the new default.
+                    // Colours are compared by ARGB value, as in SetNotesBackgroundColor.
+                    if (note.TextColor.ToArgb() == oldTextColor.ToArgb())
                     {
                         note.TextColor = textColor;
                         note.MyForm.TextColor = textColor;

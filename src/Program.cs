@@ -161,9 +161,10 @@ namespace DeskNotes
 			}
 			finally
 			{
-				// Runs even when reading failed, so the original background colour is recorded
-				// before change notifications start.
+				// Runs even when reading failed, so the original background and text colours are
+				// recorded before change notifications start.
 				deskNotes.oldBackColor = settings.BackgroundColor;
+				deskNotes.oldTextColor = settings.TextColor;
 				settings.PropertyChanged += new PropertyChangedEventHandler(deskNotes.settings_PropertyChanged);
 			}
 		}

@@ -10,22 +10,39 @@ namespace DeskNotes.Tests {
 	/// The dialogs, each answered through the handler that opens it.
 	/// </summary>
 	public class DialogTests {
+		/// <summary>
+		/// New default colours reach the notes read at start that still have the old ones; a note
+		/// with a text colour of its own keeps it.
+		/// </summary>
 		[Fact]
 		public void SettingsDialogAppliesAndSavesNoteColourAndInsertOnlyDate() {
 			Settings s = Settings.Default;
 			s.BackgroundColor = Color.Yellow;
+			s.TextColor = Color.Black;
 			s.InsertOnlyDate = false;
 			s.SoundFile = "";
-			Program p = Desk.Start(Desk.NewDir());
+			string dir = Desk.NewDir();
+			Program p = Desk.Start(dir);
 			try {
-				Note note = p.Data().CreateNewNote("plain", Note.DefaultPosition);
+				p.Data().CreateNewNote("plain", Note.DefaultPosition);
+				p.Data().CreateNewNote("own", Note.DefaultPosition).TextColor = Color.Blue;
+			} finally {
+				p.Stop();
+			}
+			p = Desk.Start(dir);
+			try {
+				System.Collections.Generic.List<Note> notes = Desk.Get<System.Collections.Generic.List<Note>>(p.Data(), "notes");
+				Note note = notes.Find(n => n.Text.Contains("plain")), own = notes.Find(n => n.Text.Contains("own"));
 				Desk.OnDialog<SettingsDialog>(d => {
-					d.SetPreviewColors(d.lblFont.ForeColor, Color.LightBlue);
+					d.SetPreviewColors(Color.Navy, Color.LightBlue);
 					d.chkInsertOnlyDate.Checked = true;
 					d.DialogResult = DialogResult.OK;
 				});
 				Desk.Click(p.Main(), "menuOptions_Click");
 				Assert.Equal(Color.LightBlue.ToArgb(), note.BackgroundColor.ToArgb());
+				Assert.Equal(Color.Navy.ToArgb(), note.TextColor.ToArgb());
+				Assert.Equal(Color.Navy.ToArgb(), Desk.Get<RichTextBox>(note.MyForm, "txtNote").ForeColor.ToArgb());
+				Assert.Equal(Color.Blue.ToArgb(), own.TextColor.ToArgb());
 				s.Reload();
 				Assert.Equal(Color.LightBlue.ToArgb(), s.BackgroundColor.ToArgb());
 				Assert.True(s.InsertOnlyDate);
