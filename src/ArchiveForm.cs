@@ -32,7 +32,6 @@ namespace DeskNotes
 	
 		private bool currentNoteChanged = false;
 		private bool searchMarksOn = false;
-		private bool ignoreModificationAfterMarks = false;
 		private bool allowToMarkModifications = false;
 		private bool searchListUsed = false;
 		private TreeNode selectedNode;
@@ -1130,15 +1129,6 @@ namespace DeskNotes
 		/// </summary>
 		private void Note_TextChanged(object sender, EventArgs e)
 		{
-			// Skips exactly one TextChanged event, the one set up by txtNote_Enter after it puts
-			// the original RTF back over the search marks, so that restore is not counted as an
-			// edit.
-			if ( ignoreModificationAfterMarks )
-			{
-				ignoreModificationAfterMarks = false;
-				return;
-			}
-
 			if ( !currentNoteChanged )
 			{
 				currentNoteChanged = true;
@@ -1302,6 +1292,7 @@ namespace DeskNotes
 			{
 				Note note = (Note)e.Data.GetData( new Note().GetType() );
                 anNote = DoArchiving( category, note );
+				index.Add( anNote.NoteText, anNote.ID );
 			}
 			else if ( e.Data.GetDataPresent( new CategoryNode().GetType() ) )
 			{
@@ -1420,6 +1411,7 @@ namespace DeskNotes
 			{
 				if ( deskNotes.RemoveArchivedNote( anNote.ID ) )
 				{
+					index.Remove( anNote.ID );
 					// The parent is read before the node is removed, because a removed TreeNode no
 					// longer has a Parent. The note leaves the archive only after it has been
 					// shown on the desktop and the data removal reports success.
@@ -1498,6 +1490,13 @@ namespace DeskNotes
 			{
 				if ( deskNotes.RemoveCategory( catNode.ID ) )
 				{
+					ArrayList children = new ArrayList( catNode.Nodes.Count );
+					GetSubNodes( catNode, ref children );
+					foreach ( ArchivedNoteNode anNote in children )
+					{
+						index.Remove( anNote.ID );
+						RemoveFromSearchResults( anNote.ID );
+					}
 					CategoryNode parent = (CategoryNode) catNode.Parent;
 					parent.Edited = true;
 					// The parent is selected before the category is removed, so the selection
@@ -1670,7 +1669,7 @@ namespace DeskNotes
 							txtNote.Select( stem.selectionStart, stem.length );
 							txtNote.SelectedRtf = stem.selectedRtf;
 						}
-						ignoreModificationAfterMarks = true;
+						txtNote.SelectionLength = 0;
 						txtNote.TextChanged += new EventHandler( Note_TextChanged );
 					}
 				}

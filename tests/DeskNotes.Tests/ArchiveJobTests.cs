@@ -126,6 +126,7 @@ namespace DeskNotes.Tests {
 				Assert.Null(old.TreeView);
 				Assert.Same(Root(f), Tree(f).SelectedNode);
 				Assert.Single(p.Data().Archive.ArchivedNote.Rows.Cast<ArchivedNotes.ArchivedNoteRow>());
+				Assert.IsNotType<SearchResultItem>(Assert.Single(SearchTests.Search(f, "old").Items));
 				Desk.Click(f, "btnSave_Click");
 
 				f = Reopen(p, f);
@@ -158,6 +159,9 @@ namespace DeskNotes.Tests {
 				Assert.EndsWith(" *", f.Text);
 				Drop(f, c, b);
 				Assert.Same(b, c.Parent);
+				// a desktop note dropped on the tree is found at once
+				Drop(f, p.Data().CreateNewNote("dropped note", new Rectangle(100, 100, 200, 200)), Root(f));
+				Assert.IsType<SearchResultItem>(Assert.Single(SearchTests.Search(f, "dropped").Items));
 
 				f = Reopen(p, f);
 				TreeNode beta = Find(f, "Beta");
@@ -221,6 +225,7 @@ namespace DeskNotes.Tests {
 				Tree(f).SelectedNode = removed;
 				Desk.Click(f, "menuRemoveNote_Click");
 				Assert.Null(removed.TreeView);
+				Assert.IsNotType<SearchResultItem>(Assert.Single(SearchTests.Search(f, "move").Items));
 
 				Note[] desk = new Note[p.Data().Count];
 				p.Data().CopyTo(desk);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using DeskNotes.Properties;
@@ -24,7 +25,7 @@ namespace DeskNotes.Tests {
 			return p.Data().archiveForm;
 		}
 
-		static ListView Search(ArchiveForm f, string query) {
+		internal static ListView Search(ArchiveForm f, string query) {
 			Desk.Get<TextBox>(f, "txtSearch").Text = query;
 			f.Search();
 			Desk.Pump();
@@ -39,6 +40,9 @@ namespace DeskNotes.Tests {
 				int before = p.Data().Count;
 				ArchiveForm f = Archive(p, "pelican harbour");
 				Assert.Equal(before, p.Data().Count);
+				// the tray's Archive shows the same window
+				Desk.Click(p.Main(), "menuArchive_Click");
+				Assert.Same(f, Assert.Single(Application.OpenForms.OfType<ArchiveForm>()));
 				Desk.Click(f, "btnSave_Click");
 				Assert.Contains("pelican harbour", File.ReadAllText(Settings.Default.ArchiveFile));
 			} finally { p.Stop(); }
@@ -59,6 +63,26 @@ namespace DeskNotes.Tests {
 					Assert.Equal(word.searchTerm, txt.Text.Substring(word.selectionStart, word.length), StringComparer.OrdinalIgnoreCase);
 					Assert.NotNull(word.selectedRtf);
 				}
+			} finally { p.Stop(); }
+		}
+
+		[Fact]
+		public void EditAfterASearchHitIsSavedWithoutMarks() {
+			Program p = StartWithArchive(Desk.NewDir());
+			try {
+				ArchiveForm f = Archive(p, "quiet pelican harbour\n");
+				Search(f, "pelican");
+				RichTextBox txt = Desk.Get<RichTextBox>(f, "txtNote");
+				txt.Focus();
+				// a click on the empty line below the text
+				MouseEventArgs click = new MouseEventArgs(MouseButtons.Left, 1, 30, 50, 0);
+				Desk.Call(txt, "OnMouseDown", click);
+				Desk.Call(txt, "OnMouseUp", click);
+				txt.SelectedText = "zebra";
+				Desk.Click(f, "btnSave_Click");
+				string saved = File.ReadAllText(Settings.Default.ArchiveFile);
+				Assert.Contains("zebra", saved);
+				Assert.DoesNotContain(@"\red173\green216\blue230", saved);
 			} finally { p.Stop(); }
 		}
 
