@@ -99,7 +99,7 @@ namespace DeskNotes.Tests {
 		/// <summary>Tray menu → Print all: every note reaches the printer.</summary>
 		[Fact]
 		public void PrintAllReachesThePrinter() {
-			string token = "All" + Guid.NewGuid().ToString("N").Substring(0, 8);
+			string token = "All" + new Random().Next();
 			Program p = Start();
 			try {
 				New(p, "First " + token, 100);

@@ -76,7 +76,7 @@ namespace DeskNotes.Tests {
 
 		[Fact]
 		public void PrintANoteReachesThePrinter() {
-			string token = "Note" + Guid.NewGuid().ToString("N").Substring(0, 8);
+			string token = "Note" + new Random().Next();
 			Properties.Settings.Default.ShowInitialDeskNote = false;
 			Program p = Desk.Start(Desk.NewDir());
 			try {
@@ -92,7 +92,7 @@ namespace DeskNotes.Tests {
 		/// <summary>Every page of a note printed on three pages has its page number at the same place.</summary>
 		[Fact]
 		public void EveryPrintedPageHasItsFooterAtTheSamePlace() {
-			string token = "Long" + Guid.NewGuid().ToString("N").Substring(0, 8);
+			string token = "Long" + new Random().Next();
 			string rtf = @"{\rtf1\ansi{\fonttbl{\f0 Arial;}}\f0\fs20 " + token + string.Concat(Enumerable.Range(1, 150).Select(i => @"\par Line " + i)) + @"\par}";
 			Properties.Settings.Default.ShowInitialDeskNote = false;
 			Program p = Desk.Start(Desk.NewDir());
@@ -115,7 +115,7 @@ namespace DeskNotes.Tests {
 
 		/// <summary>
 		/// Runs <paramref name="print"/>, accepts the print dialog it opens and gives the text of the
-		/// job that holds <paramref name="token"/>.
+		/// job that holds <paramref name="token"/> (letters and digits, no "ff": the PDF's text reads it as a ligature).
 		/// </summary>
 		internal static string Printed(string token, Action print) {
 			return PdfText(PrintedFile(token, print), "");
