@@ -27,6 +27,7 @@ namespace DeskNotes {
 		private System.Windows.Forms.Label lblVersion;
 		private System.Windows.Forms.PageSetupDialog pageSetupDialog;
 		private System.Windows.Forms.Label lblNET;
+		internal DeskNotes.ArchiveForm archiveForm;
 		private System.Windows.Forms.ContextMenuStrip mainMenu;
 		private System.Windows.Forms.ToolStripMenuItem newStripMenuItem;
 		private System.Windows.Forms.ToolStripMenuItem showAllStripMenuItem;
@@ -672,15 +673,20 @@ namespace DeskNotes {
 		private void menuArchive_Click(object sender, System.EventArgs e) {
 			deskNotes.ShowingAllNotes = true;
 			if(deskNotes.LoadArchive()) {
-				// One archive window, the one DeskNotesData holds, is reused. Its Disposed handler
-				// clears the field, so the next click creates a new window.
-				ArchiveForm archiveForm = deskNotes.archiveForm;
+				// One archive window is reused. The Disposed handler clears the field, so the next
+				// click creates a new window.
+				archiveForm = deskNotes.archiveForm;
 				if(archiveForm == null) {
 					archiveForm = new ArchiveForm(deskNotes);
+					archiveForm.Disposed += new EventHandler(this.archiveForm_Disposed);
 				}
 				archiveForm.Show();
 			}
 			deskNotes.ShowingAllNotes = false;
+		}
+
+		private void archiveForm_Disposed(object sender, EventArgs e) {
+			archiveForm = null;
 		}
 
 		private void ni_MouseDown(object sender, MouseEventArgs e) {
