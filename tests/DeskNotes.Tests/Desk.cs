@@ -84,15 +84,23 @@ namespace DeskNotes.Tests {
 		/// dialog that the code under test opens with ShowDialog; act closes it.
 		/// </summary>
 		internal static void OnDialog<T>(Action<T> act) where T : Form {
+			OnForm(f => f is T, f => act((T)f));
+		}
+
+		/// <summary>As OnDialog, for the dialog that a CommonDialog (font, print, page setup) shows.</summary>
+		internal static void OnCommonDialog(Action<Form> act) {
+			OnForm(f => f.GetType().DeclaringType == typeof(CommonDialog), act);
+		}
+
+		static void OnForm(Func<Form, bool> match, Action<Form> act) {
 			Timer t = new Timer();
 			t.Interval = 50;
 			t.Tick += delegate {
 				foreach (Form f in Application.OpenForms) {
-					T d = f as T;
-					if (d != null && d.Visible) {
+					if (f.Visible && match(f)) {
 						t.Stop();
 						t.Dispose();
-						act(d);
+						act(f);
 						return;
 					}
 				}

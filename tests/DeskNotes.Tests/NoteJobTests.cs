@@ -165,17 +165,10 @@ namespace DeskNotes.Tests {
 				Key(n, Keys.Control | Keys.S);
 				Assert.Contains(@"\fs24", Stored());
 
-				Timer t = new Timer();
-				t.Interval = 50;
-				t.Tick += delegate {
-					Form dlg = Application.OpenForms.OfType<Form>().FirstOrDefault(f => f.Visible && f.GetType().DeclaringType == typeof(CommonDialog));
-					if (dlg != null) {
-						t.Dispose();
-						Desk.Get<FontDialog>(n.MyForm, "fontDialog").Font = new Font(FontFamily.GenericSansSerif, 20f);
-						dlg.AcceptButton.PerformClick();
-					}
-				};
-				t.Start();
+				Desk.OnCommonDialog(dlg => {
+					Desk.Get<FontDialog>(n.MyForm, "fontDialog").Font = new Font(FontFamily.GenericSansSerif, 20f);
+					dlg.AcceptButton.PerformClick();
+				});
 				Desk.Click(n.MyForm, "btnFont_Click");
 				Key(n, Keys.Control | Keys.S);
 				Assert.Contains(@"\fs40", Stored());
@@ -303,17 +296,10 @@ namespace DeskNotes.Tests {
 			Program p = Desk.Start(dir);
 			try {
 				// Mono's dialog shows millimetres: 10 mm on the left, 25 (the 1 inch) elsewhere
-				Timer t = new Timer();
-				t.Interval = 50;
-				t.Tick += delegate {
-					Form d = Application.OpenForms.OfType<Form>().FirstOrDefault(f => f.Visible && f.GetType().DeclaringType == typeof(CommonDialog));
-					if (d != null) {
-						t.Dispose();
-						d.Controls.Find("textbox_left", true)[0].Text = "10";
-						d.AcceptButton.PerformClick();
-					}
-				};
-				t.Start();
+				Desk.OnCommonDialog(d => {
+					d.Controls.Find("textbox_left", true)[0].Text = "10";
+					d.AcceptButton.PerformClick();
+				});
 				Desk.Click(p.Main(), "menuPageSetup_Click");
 				Assert.Equal(new Margins(39, 98, 98, 98), Settings.Default.PrintMargins);
 				Assert.Same(p.Data().PageSettings, p.Data().DisplayedPageSettings);

@@ -127,16 +127,7 @@ namespace DeskNotes.Tests {
 			string home = File.ReadAllLines("/etc/passwd").Select(l => l.Split(':')).First(f => f[0] == Environment.UserName)[5];
 			string pdf = Path.Combine(home, "PDF");
 			DateTime start = DateTime.Now.AddSeconds(-1);
-			Timer t = new Timer();
-			t.Interval = 50;
-			t.Tick += delegate {
-				Form dlg = Application.OpenForms.OfType<Form>().FirstOrDefault(f => f.Visible && f.GetType().DeclaringType == typeof(CommonDialog));
-				if (dlg != null) {
-					t.Dispose();
-					dlg.AcceptButton.PerformClick();
-				}
-			};
-			t.Start();
+			Desk.OnCommonDialog(dlg => dlg.AcceptButton.PerformClick());
 			print();
 			string printed = null;
 			for (int i = 0; i < 120 && printed == null; i++) {
