@@ -833,7 +833,6 @@ namespace DeskNotes
                 {
                     NoteForm topNoteForm = new NoteForm(topMostNote.Switchable);
                     topNoteForm.NoteData = topMostNote;
-                    topNoteForm.Bounds = topMostNote.Position;
                     topNoteForm.Show();
                 }
             }
@@ -856,7 +855,6 @@ namespace DeskNotes
                 s.NewSwitchable);
             NoteForm newForm = new NoteForm(n.Switchable);
             newForm.NoteData = n;
-            newForm.Bounds = n.Position;
             n.DataHandler = this;
             notes.Add(n);
             // The note goes into the list and the data set before the form is shown, so

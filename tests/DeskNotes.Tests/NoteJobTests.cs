@@ -25,6 +25,13 @@ namespace DeskNotes.Tests {
 			return t.Rows.Cast<DeskNoteDB.DeskNoteRow>().Single();
 		}
 
+		/// <summary>The one note stored in the data file.</summary>
+		static DeskNoteDB.DeskNoteRow Stored() {
+			DeskNoteDB db = new DeskNoteDB();
+			db.ReadXml(Settings.Default.DataFile);
+			return Only(db._DeskNote);
+		}
+
 		static RichTextBox Box(Note n) { return n.MyForm.txtNote; }
 
 		static void Key(Note n, Keys keys) {
@@ -48,9 +55,7 @@ namespace DeskNotes.Tests {
 				p.Stop();
 			}
 			Assert.Contains("archived note", File.ReadAllText(Settings.Default.ArchiveFile));
-			DeskNoteDB db = new DeskNoteDB();
-			db.ReadXml(Settings.Default.DataFile);
-			DeskNoteDB.DeskNoteRow row = Only(db._DeskNote);
+			DeskNoteDB.DeskNoteRow row = Stored();
 			Assert.Contains("kept note", row.text);
 			Assert.Equal(Color.LightPink.ToArgb(), row.backColor);
 			Assert.True(new Settings().InsertOnlyDate);
@@ -117,10 +122,8 @@ namespace DeskNotes.Tests {
 
 				Box(n).Text = "saved text";
 				Key(n, Keys.Control | Keys.S);
-				DeskNoteDB db = new DeskNoteDB();
-				db.ReadXml(Settings.Default.DataFile);
-				Assert.Contains("saved text", Only(db._DeskNote).text);
-				Assert.Equal(n.LastModificationTime, Only(db._DeskNote).LastModificationTime);
+				Assert.Contains("saved text", Stored().text);
+				Assert.Equal(n.LastModificationTime, Stored().LastModificationTime);
 			} finally {
 				p.Stop();
 			}
@@ -163,7 +166,7 @@ namespace DeskNotes.Tests {
 				Box(n).SelectAll();
 				Key(n, Keys.Control | Keys.Oemplus);
 				Key(n, Keys.Control | Keys.S);
-				Assert.Contains(@"\fs24", Stored());
+				Assert.Contains(@"\fs24", Stored().text);
 
 				Desk.OnCommonDialog(dlg => {
 					Desk.Get<FontDialog>(n.MyForm, "fontDialog").Font = new Font(FontFamily.GenericSansSerif, 20f);
@@ -171,16 +174,10 @@ namespace DeskNotes.Tests {
 				});
 				Desk.Click(n.MyForm, "btnFont_Click");
 				Key(n, Keys.Control | Keys.S);
-				Assert.Contains(@"\fs40", Stored());
+				Assert.Contains(@"\fs40", Stored().text);
 			} finally {
 				p.Stop();
 			}
-		}
-
-		static string Stored() {
-			DeskNoteDB db = new DeskNoteDB();
-			db.ReadXml(Settings.Default.DataFile);
-			return Only(db._DeskNote).text;
 		}
 
 		/// <summary>Insert timestamp puts the date, with the time unless "insert only date", on its own line.</summary>
