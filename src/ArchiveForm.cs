@@ -1026,6 +1026,7 @@ namespace DeskNotes
 			// of the method.
 			txtNote.TextChanged -= new EventHandler( Note_TextChanged );
 			currentNoteChanged = false;
+			searchMarksOn = false;
 			
 			if ( e.Node is ArchivedNoteNode )
 			{
@@ -1047,6 +1048,7 @@ namespace DeskNotes
 				txtNote.BackColor = backColor;
 				txtNote.Text = "";
 				lblArchivedTime.Text = "";
+				lblModificationTime.Text = "";
 			}
 			
 			DeskNotesTreeNode dsNode = (DeskNotesTreeNode)e.Node;

@@ -87,6 +87,23 @@ namespace DeskNotes.Tests {
 		}
 
 		[Fact]
+		public void AnotherNoteSelectedAfterAHitKeepsItsText() {
+			Program p = StartWithArchive(Desk.NewDir());
+			try {
+				Archive(p, "bread milk");
+				ArchiveForm f = Archive(p, "milk and bread");
+				ListView list = Search(f, "milk");
+				SearchResultItem other = list.Items.Cast<SearchResultItem>().Single(i => !i.Selected);
+				Desk.Get<TreeView>(f, "treeArchive").SelectedNode = (TreeNode)Desk.Call(f, "LookUpArchivedNode", Desk.Get<TreeView>(f, "treeArchive").Nodes, other.ID);
+				RichTextBox txt = Desk.Get<RichTextBox>(f, "txtNote");
+				string text = txt.Text;
+				txt.Focus();
+				Desk.Pump();
+				Assert.Equal(text, txt.Text);
+			} finally { p.Stop(); }
+		}
+
+		[Fact]
 		public void IndexFollowsEditsAndRemovals() {
 			Program p = StartWithArchive(Desk.NewDir());
 			try {
