@@ -1314,8 +1314,9 @@ namespace DeskNotes {
       /// TopMost so the new note is not hidden behind it.
       /// </summary>
       private void CreateNewNote(System.Object sender, System.EventArgs e) {
+         Rectangle bounds = BoundsNoBorder;
          Note copyNote = note.DataHandler.CreateNewNote(MainResource.GetString("FIRST_NOTE"),
-               new System.Drawing.Rectangle(this.Left + 50, this.Top + 30, this.Width, this.Height));
+               new System.Drawing.Rectangle(bounds.Left + 50, bounds.Top + 30, bounds.Width, bounds.Height));
          if (note.OnTop) {
             this.TopMost = false;
             copyNote.MyForm.topMostViolated = true;

@@ -216,16 +216,21 @@ namespace DeskNotes.Tests {
 				Assert.True(b.OnTop && b.MyForm.TopMost);
 				Assert.False(a.OnTop || a.MyForm.TopMost);
 
+				// the windows take the places the stand-in gave them; b has its resizable frame on
+				Action settle = () => {
+					for (int i = 0; i < 20; i++) {
+						Desk.Pump();
+						System.Threading.Thread.Sleep(20);
+					}
+				};
+				settle();
 				int count = p.Data().Count;
 				Desk.Click(b.MyForm, "CreateNewNote");
 				Assert.Equal(count + 1, p.Data().Count);
 				Note c = Desk.Get<System.Collections.Generic.List<Note>>(p.Data(), "notes").Last();
-				Assert.Equal(new Point(b.MyForm.Left + 50, b.MyForm.Top + 30), c.Position.Location);
+				Assert.Equal(new Rectangle(b.Position.Left + 50, b.Position.Top + 30, b.Position.Width, b.Position.Height), c.Position);
 				// the new window, without its frame, is where its note says
-				for (int i = 0; i < 20; i++) {
-					Desk.Pump();
-					System.Threading.Thread.Sleep(20);
-				}
+				settle();
 				Assert.Equal(c.Position, Desk.Get<Rectangle>(c.MyForm, "BoundsNoBorder"));
 				Assert.Equal(MainResource.GetString("FIRST_NOTE"), c.MyForm.TextEx);
 				Assert.False(b.MyForm.TopMost);
