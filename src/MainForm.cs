@@ -456,7 +456,7 @@ namespace DeskNotes {
 				dialog.btnSound.Enabled = false;
 			}
 			// Show Dialog
-			if(DialogResult.OK == dialog.ShowDialog(this)) {
+			if(DialogResult.OK == dialog.ShowDialog(Visible ? this : null)) {
 				settingsStripMenuItem.Enabled = true;
 				// Set new settings
 
@@ -527,7 +527,7 @@ namespace DeskNotes {
 						return;
 					}
 				}
-			} // end of if( DialogResult.OK == dialog.ShowDialog(this) )
+			} // end of if( DialogResult.OK == dialog.ShowDialog(Visible ? this : null) )
 			// This runs whether the dialog returned OK or not.
 			settings.Save();
 
@@ -609,7 +609,7 @@ namespace DeskNotes {
 					Note note = (Note)notesEnum.Current;
 					// Only notes that already have an entry ID are synchronized.
 					if(note.OutlookEntryID != null) {
-						note.SynchronizeOutlook(this, ref result);
+						note.SynchronizeOutlook(Visible ? this : null, ref result);
 						note.MyForm.textChanged = false;
 						if(SynchronizationConflictDlg.Result.Cancel == result) return;
 					}
@@ -634,7 +634,7 @@ namespace DeskNotes {
 		private void menuPageSetup_Click(object sender, System.EventArgs e) {
 			try {
 				pageSetupDialog.PageSettings = deskNotes.DisplayedPageSettings;
-				if(DialogResult.OK == pageSetupDialog.ShowDialog(this)) {
+				if(DialogResult.OK == pageSetupDialog.ShowDialog(Visible ? this : null)) {
 					deskNotes.PageSettings = pageSetupDialog.PageSettings;
 				}
 			} catch(InvalidPrinterException) {

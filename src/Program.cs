@@ -244,7 +244,7 @@ namespace DeskNotes
 				{
 					storageDialog.storageControl.DataFileName = settings.DataFile;
 				}
-				DialogResult result = storageDialog.ShowDialog(mainForm);
+				DialogResult result = storageDialog.ShowDialog(mainForm.Visible ? mainForm : null);
 				if (DialogResult.OK == result)
 				{
 					// Files are created only when the chosen path differs from the stored one. If
@@ -306,7 +306,7 @@ namespace DeskNotes
 				upgradeDialog.OldArchiveFile = settings.ArchiveFile;
 				upgradeDialog.storageControl.CheckFileExists = false;
 				upgradeDialog.storageControl.OpenDirectory = true;
-				DialogResult result = upgradeDialog.ShowDialog(mainForm);
+				DialogResult result = upgradeDialog.ShowDialog(mainForm.Visible ? mainForm : null);
 				if (DialogResult.OK == result)
 				{
 					// The old data file is copied to the new location, overwriting any file
