@@ -94,7 +94,8 @@ namespace DeskNotes.Tests {
 				ArchiveForm f = Archive(p, "milk and bread");
 				ListView list = Search(f, "milk");
 				SearchResultItem other = list.Items.Cast<SearchResultItem>().Single(i => !i.Selected);
-				Desk.Get<TreeView>(f, "treeArchive").SelectedNode = (TreeNode)Desk.Call(f, "LookUpArchivedNode", Desk.Get<TreeView>(f, "treeArchive").Nodes, other.ID);
+				TreeView tree = Desk.Get<TreeView>(f, "treeArchive");
+				tree.SelectedNode = (TreeNode)Desk.Call(f, "LookUpArchivedNode", tree.Nodes, other.ID);
 				RichTextBox txt = Desk.Get<RichTextBox>(f, "txtNote");
 				string text = txt.Text;
 				txt.Focus();
