@@ -39,6 +39,7 @@ namespace DeskNotes
 		private RichTextBoxPrintCtrl rtfPrint = null;
 		private int checkPrint;
 		private bool hasMorePages = false;
+		private bool headerCut = false;
 
 		private int printTime;
 
@@ -69,6 +70,11 @@ namespace DeskNotes
 		{
 			if ( disposing && rtfPrint != null )
 				rtfPrint.Dispose();
+			if ( disposing )
+			{
+				footerFont.Dispose();
+				stringFormat.Dispose();
+			}
 			base.Dispose(disposing);
 		}
 
@@ -88,6 +94,7 @@ namespace DeskNotes
 				checkPrint = 0;
 				rtfPrint = new RichTextBoxPrintCtrl();
 				this.hasMorePages = false;
+				headerCut = false;
 			}
 		}
 
@@ -169,7 +176,7 @@ namespace DeskNotes
 			Rectangle rect = e.MarginBounds;
 			topOfPrint = rect.Top;
 			// A note cut off on the previous page resumes at the saved character position before
-			// any new note starts.
+			// any new note starts; a cut header goes on to its note's body.
 			if ( hasMorePages )
 			{
 				hasMorePages = false;
@@ -181,10 +188,11 @@ namespace DeskNotes
 					e.HasMorePages = true;
 					goto exit;
 				}
-				noteID++;
+				if ( !headerCut )
+					noteID++;
 
 				// draw a divider line in any case, even if reached end of page
-				if ( notes.Length > 1 )
+				if ( notes.Length > 1 && !headerCut )
 				{
 					// Dividers are drawn only when more than one note is printed.
 					g.DrawLine( separatorPen, e.MarginBounds.Left, topOfPrint, e.MarginBounds.Right, topOfPrint );
@@ -196,18 +204,20 @@ namespace DeskNotes
 			// page.
 			while ( (e.HasMorePages == false) && (noteID < this.notes.Length) )
 			{
-				if ( notes[noteID].HasHeader )
+				if ( notes[noteID].HasHeader && !headerCut )
 				{
 					rtfPrint.Font = defaultPrintFont;
 					rtfPrint.Text = notes[noteID].HeaderText;
 					checkPrint = rtfPrint.Print(0, rtfPrint.TextLength, e, ref topOfPrint, footerHeight);
 					if ( checkPrint < rtfPrint.TextLength )
 					{
+						headerCut = true;
 						e.HasMorePages = true;
 						goto exit;
 					}
 					e.HasMorePages = false;
 				}
+				headerCut = false;
 
 				// The body is set as RTF while the header is plain text in the default font.
 				rtfPrint.Rtf = notes[noteID].BodyText;
@@ -242,6 +252,7 @@ namespace DeskNotes
 
 		exit:
 			hasMorePages = e.HasMorePages;
+			separatorPen.Dispose();
 
 			PrintFooter (e, topOfPrint);
 
@@ -277,6 +288,7 @@ namespace DeskNotes
 			}
 
 			e.Graphics.DrawString( text, footerFont, Brushes.Black, new RectangleF(e.MarginBounds.Left, footerTop, e.MarginBounds.Width, footerHeight - RESERVE ), sf );
+			sf.Dispose();
 		}
 	}
 }

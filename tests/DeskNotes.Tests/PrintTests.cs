@@ -74,6 +74,25 @@ namespace DeskNotes.Tests {
 			Assert.True(Count(pages[1], new Rectangle(m.Left, m.Top, m.Width, 20), Dark) > 10);
 		}
 
+		/// <summary>A reminder's header that does not fit at the bottom of a page goes on at the next, and its red note follows it.</summary>
+		[Fact]
+		public void CutHeaderIsFollowedByItsNote() {
+			Properties.Settings.Default.ShowInitialDeskNote = false;
+			Properties.Settings.Default.PrintMargins = null;
+			Program p = Desk.Start(Desk.NewDir());
+			try {
+				// a first note higher than the page leaves no room for the header under it
+				p.Data().CreateNewNote(@"{\rtf1\ansi{\fonttbl{\f0 Arial;}}\f0\fs1400 X}", new Rectangle(100, 100, 200, 200));
+				p.Data().CreateNewNote(RedNote, new Rectangle(100, 100, 200, 200)).Alarm = DateTime.Now.AddDays(1);
+				Desk.Click(p.Main(), "menuPrintPreview_Click");
+				PageImageList pages = Desk.Get<CoolPrintPreviewControl>(Application.OpenForms.OfType<CoolPrintPreviewDialog>().Single(), "preview").Pages;
+				Assert.Equal(2, pages.Count);
+				Assert.True(Count(pages[1], new Rectangle(Point.Empty, pages[1].Size), Red) > 10);
+			} finally {
+				p.Stop();
+			}
+		}
+
 		[Fact]
 		public void PrintANoteReachesThePrinter() {
 			string token = "Note" + new Random().Next();
