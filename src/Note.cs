@@ -416,6 +416,8 @@ namespace DeskNotes
 			set
 			{
 				myForm = value;
+				// a handler made for the form before is made again for this one
+				missedRemindersHandler = null;
 			}
 		}
 
@@ -427,8 +429,8 @@ namespace DeskNotes
 				//
 				if (missedRemindersHandler == null)
 				{
-					// Created on first use and bound to the form present at that moment; a later
-					// form swap does not rebind it.
+					// Created on first use and bound to the form present at that moment; a new
+					// form (MyForm) drops it, so it is made again for that form.
 					missedRemindersHandler = 
 						new RemindersActionHandler(myForm.HandleRemindersAction);
 				}
@@ -456,9 +458,8 @@ namespace DeskNotes
 			{
 				int nLineCount = 1;
 				int index = 0;
-				// Counts occurrences of a backslash followed by n in the stored text, plus one; an
-				// empty text gives 1.
-				while ((index = text.IndexOf("\\n", index)) != -1)
+				// Counts the line breaks in the stored text, plus one; an empty or no text gives 1.
+				while (text != null && (index = text.IndexOf("\n", index)) != -1)
 				{
 					nLineCount++;
 					index++;
@@ -717,7 +718,7 @@ namespace DeskNotes
 						// goes through the OutlookMissing path instead of retrying; the dataset
 						// row keeps the old id until the next full update.
 						outlookEntryID = null;
-						Logger.WriteLine("Note.OutlookNoteItem " + exc.Message + "\\n" + exc.StackTrace);
+						Logger.WriteLine("Note.OutlookNoteItem " + exc.Message + "\n" + exc.StackTrace);
 						return null;
 					}
 				}
@@ -757,7 +758,7 @@ namespace DeskNotes
 				}
 				catch(Exception e)
 				{
-					Logger.WriteLine(e.Message + "\\n" + e.StackTrace);
+					Logger.WriteLine(e.Message + "\n" + e.StackTrace);
 				}
 			}
 		}
@@ -834,6 +835,7 @@ namespace DeskNotes
 					bentri = dlg.ShowDialog(form);
 					if (dlg.chkSameConflicts.Checked)
 						nextResult = bentri;
+					dlg.Dispose();
 				}
 
 				// carry out the user's choice

@@ -107,6 +107,29 @@ namespace DeskNotes.Tests {
 			}
 		}
 
+		// Dismissed after the note has switched to the taskbar (a new window), the reminder
+		// leaves that window and the list.
+		[Fact]
+		public void DismissReachesTheWindowOfASwitchedNote() {
+			Program p = Desk.Start(Desk.NewDir());
+			try {
+				Note note = NoteWithAlarm(p, "Past due", -1);
+				note.MyForm.SetAlarmToolbar();
+				RemindersForm rf = p.Data().RemindersWindow;
+				List(rf).Items[0].Selected = true;
+				Desk.Click(rf, "btnOpen_Click");
+				Desk.Click(note.MyForm, "mnuSwitchable_Click");
+
+				List(rf).Items[0].Selected = true;
+				Desk.Click(rf, "btnDismiss_Click");
+				Assert.False(note.HasAlarm);
+				Assert.False(Desk.Get<Panel>(note.MyForm, "panel").Visible);
+				Assert.Empty(List(rf).Items);
+			} finally {
+				p.Stop();
+			}
+		}
+
 		// The wait is longer than the timer can take at once: when the timer runs out first, the
 		// reminder does not show; the timer is set again for the rest.
 		[Fact]
