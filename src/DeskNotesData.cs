@@ -345,9 +345,9 @@ namespace DeskNotes
                     settings.Culture = tmp;
                 }
 
-                // A missing DataFile value sets the setting to null, which UsageStyle doesn't
-                // treat as first use.
-                settings.DataFile = (string)key.GetValue("DataFile");
+                // A missing DataFile value sets the setting to "", which UsageStyle treats as
+                // first use.
+                settings.DataFile = (string)key.GetValue("DataFile", "");
                 object o = key.GetValue("BackgroundColor");
                 if (null != o)
                 {
@@ -375,9 +375,8 @@ namespace DeskNotes
                 string font = (string)key.GetValue("Font.Name");
                 if (font != null)
                 {
-                    // An int default of 10 cast to string throws when Font.Size is missing, and
-                    // the catch then reports a read failure.
-                    float size = float.Parse((string)key.GetValue("Font.Size", 10));
+                    // A missing Font.Size reads as "10".
+                    float size = float.Parse((string)key.GetValue("Font.Size", "10"));
                     // Retrieve the FontStyle enumeration.
                     FontStyle style = FontStyle.Regular;
                     bool b, i, s, u;
@@ -441,8 +440,8 @@ namespace DeskNotes
                     settings.Culture = tmp;
                 }
 
-                settings.DataFile = (string)key.GetValue("DataFile");
-                settings.ArchiveFile = (string)key.GetValue("ArchiveFile");
+                settings.DataFile = (string)key.GetValue("DataFile", "");
+                settings.ArchiveFile = (string)key.GetValue("ArchiveFile", "");
 
                 object o = key.GetValue("BackgroundColor");
                 if (null != o)
@@ -489,7 +488,7 @@ namespace DeskNotes
                 string font = (string)key.GetValue("Font.Name");
                 if (font != null)
                 {
-                    float size = float.Parse((string)key.GetValue("Font.Size", 10));
+                    float size = float.Parse((string)key.GetValue("Font.Size", "10"));
                     // Retrieve the FontStyle enumeration.
                     FontStyle style = FontStyle.Regular;
                     bool b, i, s, u;
@@ -656,7 +655,7 @@ namespace DeskNotes
                         bad[count++] = dataRow.ID;
                     }
                     note = null;
-                    Logger.WriteLine(se.Message + "\\n" + se.StackTrace);
+                    Logger.WriteLine(se.Message + "\n" + se.StackTrace);
                 }
             }
 
@@ -671,6 +670,11 @@ namespace DeskNotes
 
             // Autosave every some time
             saveTimer = new System.Timers.Timer(SAVE_TIMER_BASIC);
+            // Elapsed is raised through a control of this, the UI, thread, so the data set is
+            // saved between the user's edits, not during one.
+            Control uiThread = new Control();
+            uiThread.CreateControl();
+            saveTimer.SynchronizingObject = uiThread;
             saveTimer.Elapsed += new ElapsedEventHandler(SaveTimerElapsed);
             saveTimer.Enabled = true;
 
@@ -923,8 +927,7 @@ namespace DeskNotes
         /// <param name="e"></param>
         private void SaveTimerElapsed(object source, ElapsedEventArgs e)
         {
-            // System.Timers.Timer raises Elapsed on a thread-pool thread, so this runs off the UI
-            // thread.
+            // Raised through the timer's SynchronizingObject, so this runs on the UI thread.
             if (HasChanges())
             {
                 // Changes are accepted before writing, so if Save fails with an IOException those
@@ -956,20 +959,28 @@ namespace DeskNotes
                     MainResource.GetString("ERROR_WRITE_DATA"),
                     Properties.Settings.Default.DataFile,
                     se.Message + "\n");
-                // Both answers end the method the same way, because return is the last statement
-                // either way.
-                if (DialogResult.No == MessageBox.Show(text,
+                // Yes writes the file again; No leaves it unsaved.
+                if (DialogResult.Yes == MessageBox.Show(text,
                     MainResource.GetString("APP_TITLE"),
                     MessageBoxButtons.YesNo,
                     MessageBoxIcon.Hand))
                 {
-                    return;
+                    Save();
                 }
             }
             catch (System.IO.IOException e)
             {
                 Logger.WriteLine("Save() error: " + e.Message);
                 Logger.WriteLine("   " + e.TargetSite.Name + "; " + e.StackTrace);
+                if (DialogResult.Yes == MessageBox.Show(string.Format(
+                    MainResource.GetString("ERROR_WRITE_DATA"),
+                    Properties.Settings.Default.DataFile, e.Message + "\n"),
+                    MainResource.GetString("APP_TITLE"),
+                    MessageBoxButtons.YesNo,
+                    MessageBoxIcon.Hand))
+                {
+                    Save();
+                }
             }
         }
 
@@ -1162,7 +1173,7 @@ namespace DeskNotes
             }
             catch (Exception e)
             {
-                Logger.WriteLine(e.Message + "\\n" + e.StackTrace);
+                Logger.WriteLine(e.Message + "\n" + e.StackTrace);
             }
         }
 
@@ -1453,6 +1464,7 @@ namespace DeskNotes
                     Archive.Category.AddCategoryRow(0, cat.Text, false);
                 row.parentID = -1;
                 cdt.AcceptChanges();
+                archiveModified = true;
                 SaveArchive();
             }
             else
@@ -1490,7 +1502,7 @@ namespace DeskNotes
                     catch (StrongTypingException se)
                     {
                         c = new CategoryNode(Resources.AppResource.DEFAULT_ARCHIVE_CATEGORY, r.ID);
-                        Logger.WriteLine(se.Message + "\\n" + se.StackTrace);
+                        Logger.WriteLine(se.Message + "\n" + se.StackTrace);
                     }
                     if (!r.IsIsExpandedNull())
                         c.IsExpanded = r.IsExpanded;
@@ -1720,10 +1732,11 @@ namespace DeskNotes
         private void PrintInBackgroundComplete(IAsyncResult r)
         {
             EnablePrintMenus = true;
-            // The document is disposed and cleared on completion. A second print started before
-            // this runs overwrites notePrintDoc.
-            notePrintDoc.Dispose();
-            notePrintDoc = null;
+            // The document that this print was given is disposed on completion; notePrintDoc is
+            // cleared only while it is still that one, not a second print's.
+            ((NotePrintDocument)r.AsyncState).Dispose();
+            if (notePrintDoc == r.AsyncState)
+                notePrintDoc = null;
         }
 
         internal void PrintNotes(IPrintableNote[] notes,
@@ -1746,7 +1759,7 @@ namespace DeskNotes
                     new PrintInBackgroundDelegate(PrintInBackground);
                 // The EndInvoke call is never made, and the completion callback runs on a pool
                 // thread.
-                ppsd.BeginInvoke(PrintInBackgroundComplete, null);
+                ppsd.BeginInvoke(PrintInBackgroundComplete, notePrintDoc);
             }
         }
 
@@ -1764,7 +1777,7 @@ namespace DeskNotes
                 disabledPrintMenus = disableMe;
                 PrintInBackgroundDelegate ppsd =
                     new PrintInBackgroundDelegate(PrintInBackground);
-                ppsd.BeginInvoke(PrintInBackgroundComplete, null);
+                ppsd.BeginInvoke(PrintInBackgroundComplete, notePrintDoc);
             }
         }
 

@@ -61,6 +61,30 @@ namespace DeskNotes.Tests {
 			Assert.True(new Settings().InsertOnlyDate);
 		}
 
+		/// <summary>Autosave writes an edit on the UI thread: not while that thread is busy, once it is free.</summary>
+		[Fact]
+		public void AutosaveWaitsForTheUiThread() {
+			string dir = Desk.NewDir();
+			Program p = Desk.Start(dir);
+			New(p, "first text");
+			p.Stop();
+			p = Desk.Start(dir);
+			try {
+				Note n = Desk.Get<System.Collections.Generic.List<Note>>(p.Data(), "notes").Single();
+				n.Text = "autosaved text";
+				Desk.Get<System.Timers.Timer>(p.Data(), "saveTimer").Interval = 10;
+				System.Threading.Thread.Sleep(300);
+				Assert.DoesNotContain("autosaved text", File.ReadAllText(Settings.Default.DataFile));
+				for (int i = 0; i < 20; i++) {
+					Desk.Pump();
+					System.Threading.Thread.Sleep(10);
+				}
+				Assert.Equal("autosaved text", Stored().text);
+			} finally {
+				p.Stop();
+			}
+		}
+
 		/// <summary>A note hidden from its menu or closed; tray menu's show all and hide all.</summary>
 		[Fact]
 		public void HideAllAndShowAll() {
