@@ -146,7 +146,7 @@ namespace DeskNotes
 					catch (Exception olEx)
 					{
 						deskNotes.OutlookOK = false;
-						Logger.WriteLine(olEx.Message + "\\n" + olEx.StackTrace);
+						Logger.WriteLine(olEx.Message + "\n" + olEx.StackTrace);
 					}
 				}
 				else
@@ -207,8 +207,9 @@ namespace DeskNotes
 				}
 				else
 				{
-					// user decided to stop running the application
-					Application.Exit();
+					// user decided to stop running the application; the message loop that Exit
+					// ends starts only after this constructor, so Exit waits for it
+					mainForm.BeginInvoke(new MethodInvoker(Application.Exit));
 				}
 			}
 			catch (Exception exc)
