@@ -1009,13 +1009,13 @@ namespace DeskNotes
 			Settings.Default.ArchiveSplitter = splitContainer1.SplitterDistance;
 			
 			// The archive and index are written only if something was marked modified. The index
-			// is disposed only on this path.
+			// is disposed on every close.
 			if ( deskNotes.archiveModified )
 			{
 				deskNotes.SaveArchive();
 				index.Save();
-				index.Dispose();
 			}
+			index.Dispose();
 		}
 
 
@@ -1127,11 +1127,11 @@ namespace DeskNotes
 		/// Only the first change after a note is loaded marks the archive and the node as modified.
 		/// Later changes are no-ops until currentNoteChanged is reset by a new selection or by
 		/// UpdateChangedNote. The formatting buttons call this with null arguments to register
-		/// their change, so a note node must be selected when they are used.
+		/// their change. With a category or nothing selected there is no note to mark.
 		/// </summary>
 		private void Note_TextChanged(object sender, EventArgs e)
 		{
-			if ( !currentNoteChanged )
+			if ( !currentNoteChanged && treeArchive.SelectedNode is ArchivedNoteNode )
 			{
 				currentNoteChanged = true;
 				NeedSave();
@@ -1276,7 +1276,7 @@ namespace DeskNotes
 				actNode = treeArchive.SelectedNode;
 				if ( actNode == null )
 				{
-					actNode = (TreeNode)treeArchive.Nodes.GetEnumerator().Current;
+					actNode = treeArchive.Nodes[0];
 				}
 			}
 			// A drop on a note goes into that note's category. A drop on empty space uses the
@@ -1549,8 +1549,12 @@ namespace DeskNotes
 		{
 			try
 			{
-				ArchivedNoteNode anNote = (ArchivedNoteNode)treeArchive.SelectedNode;
-				deskNotes.PrintOneNote( anNote, null );
+				// With a category selected, the editor's Print has no note to print.
+				ArchivedNoteNode anNote = treeArchive.SelectedNode as ArchivedNoteNode;
+				if ( anNote != null )
+				{
+					deskNotes.PrintOneNote( anNote, null );
+				}
 			}
 			catch ( InvalidPrinterException exc )
 			{
@@ -1705,6 +1709,10 @@ namespace DeskNotes
 		private void btnBold_Click(object sender, System.EventArgs e)
 		{
 			Font currentFont = txtNote.SelectionFont;
+			if ( currentFont == null )
+			{
+				return;
+			}
 			Font newFont;
 			if ( currentFont.Bold )
 			{
@@ -1724,6 +1732,10 @@ namespace DeskNotes
 		private void btnItalic_Click(object sender, System.EventArgs e)
 		{
 			Font currentFont = txtNote.SelectionFont;
+			if ( currentFont == null )
+			{
+				return;
+			}
 			Font newFont;
 			if ( currentFont.Italic )
 			{
@@ -1742,6 +1754,10 @@ namespace DeskNotes
 		private void btnStrike_Click(object sender, System.EventArgs e)
 		{
 			Font currentFont = txtNote.SelectionFont;
+			if ( currentFont == null )
+			{
+				return;
+			}
 			Font newFont;
 			
 			if ( currentFont.Strikeout )
@@ -1760,6 +1776,10 @@ namespace DeskNotes
 		private void btnUnderline_Click(object sender, System.EventArgs e)
 		{
 			Font currentFont = txtNote.SelectionFont;
+			if ( currentFont == null )
+			{
+				return;
+			}
 			Font newFont;
 
 			if ( currentFont.Underline ) 
@@ -1825,12 +1845,15 @@ namespace DeskNotes
 			if ( DialogResult.OK == this.colorDialog.ShowDialog() )
 			{
 				this.txtNote.BackColor = this.colorDialog.Color;
-				ArchivedNoteNode anNote = (ArchivedNoteNode)this.treeArchive.SelectedNode;
+				ArchivedNoteNode anNote = this.treeArchive.SelectedNode as ArchivedNoteNode;
 				// The colour is also stored on the node, so it is restored when the note is
 				// selected again.
-				anNote.PanelBackColor = this.colorDialog.Color;
+				if ( anNote != null )
+				{
+					anNote.PanelBackColor = this.colorDialog.Color;
+				}
+				Note_TextChanged( null, null );
 			}
-			Note_TextChanged( null, null );
 		}
 
 		private void toolbarStripMenuItem_Click(object sender, EventArgs e)
@@ -1901,11 +1924,10 @@ namespace DeskNotes
             }
             else if ( e.Data.GetDataPresent( DataFormats.Text ) )
 			{
-				int insertionPoint = this.txtNote.SelectionStart;
-				string remainder = this.txtNote.Text.Substring( insertionPoint );
-				this.txtNote.Text = this.txtNote.Text.Substring( 0, insertionPoint );
-				this.txtNote.Text = this.txtNote.Text + e.Data.GetData( DataFormats.Text ).ToString();
-				this.txtNote.Text = this.txtNote.Text + remainder;
+				// The text goes in at the caret, before any selection, and the note keeps its
+				// formatting.
+				this.txtNote.SelectionLength = 0;
+				this.txtNote.SelectedText = e.Data.GetData( DataFormats.Text ).ToString();
 			}
 		}
 
@@ -1982,19 +2004,30 @@ namespace DeskNotes
 					case Keys.Add:
 						e.SuppressKeyPress = true;
 						Font oldFont = txtNote.SelectionFont;
+						if ( oldFont == null )
+						{
+							break;
+						}
 						// The size changes in 2-point steps, for example 10 to 12. Name and style
-						// are kept.
+						// are kept. A mixed selection, with no SelectionFont, is left as it is.
 						float newSize = oldFont.SizeInPoints + 2.0f;
 						Font newFont = new Font(oldFont.Name, newSize, oldFont.Style);
 						txtNote.SelectionFont = newFont;
+						Note_TextChanged( null, null );
 						break;
 					case Keys.OemMinus:
 					case Keys.Subtract:
 						e.SuppressKeyPress = true;
 						Font oldFont2 = txtNote.SelectionFont;
+						// A step that would leave no size at all is not taken.
+						if ( oldFont2 == null || oldFont2.SizeInPoints <= 2.0f )
+						{
+							break;
+						}
 						float newSize2 = oldFont2.SizeInPoints - 2.0f;
 						Font newFont2 = new Font(oldFont2.Name, newSize2, oldFont2.Style);
 						txtNote.SelectionFont = newFont2;
+						Note_TextChanged( null, null );
 						break;
 					default:
 						break;

@@ -202,6 +202,22 @@ namespace DeskNotes.Tests {
 				Desk.Click(f, "mnuSave_Click");
 				Assert.False(save.Enabled);
 				Assert.NotEqual(saved, File.ReadAllText(Settings.Default.ArchiveFile));
+
+				// so is Ctrl+plus, and plain text dropped at the caret keeps the bold
+				Desk.Call(f, "txtNote_KeyDown", txt, new KeyEventArgs(Keys.Control | Keys.Oemplus));
+				Assert.True(note.Edited);
+				txt.Select(0, 0);
+				Desk.Call(f, "txtNote_DragDrop", txt, new DragEventArgs(new DataObject(DataFormats.Text, "my "), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy));
+				Assert.StartsWith("my second draft", txt.Text);
+				txt.Select(5, 3);
+				Assert.True(txt.SelectionFont.Bold);
+
+				// with a category selected, typing and the editor's Print reach no note
+				Tree(f).SelectedNode = Root(f);
+				txt.Text = "stray";
+				Desk.Click(f, "printStripMenuItem_Click");
+				Desk.Click(f, "mnuSave_Click");
+				Assert.DoesNotContain("stray", File.ReadAllText(Settings.Default.ArchiveFile));
 			} finally { p.Stop(); }
 		}
 
