@@ -515,8 +515,13 @@ namespace DeskNotes {
 					{
 						deskNotes.Save();
 						deskNotes.SaveArchive();
-						settings.DataFile = dialog.dataStorage.DataFileName;
-						settings.ArchiveFile = dialog.dataStorage.ArchiveFileName;
+						// An empty name keeps the current file here too.
+						if(dialog.dataStorage.DataFileName != "") {
+							settings.DataFile = dialog.dataStorage.DataFileName;
+						}
+						if(dialog.dataStorage.ArchiveFileName != "") {
+							settings.ArchiveFile = dialog.dataStorage.ArchiveFileName;
+						}
 						settings.Save();
 						// Restart raises ApplicationExit. Unhooking the handler keeps it from
 						// running for this restart, because both data files were already saved
@@ -557,8 +562,7 @@ namespace DeskNotes {
 				}
 			}
 			deskNotes.ConfirmTopMost();
-			if(lastNoteForm == null) return;
-			if(lastNoteForm.Visible) {
+			if(lastNoteForm != null && lastNoteForm.Visible) {
 				lastNoteForm.Activate();
 				lastNoteForm.SetResizableBorder();
 			}

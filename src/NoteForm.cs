@@ -140,6 +140,7 @@ namespace DeskNotes {
 
       protected override void Dispose(bool disposing) {
          if (disposing) {
+            Properties.Settings.Default.DynamicCaptionPropChangedEvent -= DynamicCaptionPropChanged;
             if (components != null) {
                components.Dispose();
             }
@@ -609,7 +610,7 @@ namespace DeskNotes {
          this.QueryContinueDrag += new System.Windows.Forms.QueryContinueDragEventHandler(this.NoteForm_QueryContinueDrag);
          this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.NoteForm_KeyDown);
          this.KeyUp += new System.Windows.Forms.KeyEventHandler(this.NoteForm_KeyUp);
-         this.MouseDown += new System.Windows.Forms.MouseEventHandler(this.MoveEnd_onMouseUp);
+         this.MouseDown += new System.Windows.Forms.MouseEventHandler(this.MoveStart_OnMouseDown);
          this.MouseLeave += new System.EventHandler(this.NoteForm_MouseLeave);
          this.MouseHover += new System.EventHandler(this.NoteForm_MouseHover);
          this.MouseMove += new System.Windows.Forms.MouseEventHandler(this.NoteForm_MouseMove);
@@ -707,10 +708,12 @@ namespace DeskNotes {
 
          // The designer wires MouseHover on every surface. Calling the handler while
          // DynamicCaption is off removes those subscriptions, and the subscription below keeps
-         // later setting changes in step.
+         // later setting changes in step. Load runs twice for a note hidden at start, so the
+         // subscription is taken off first; Dispose takes it off too.
          if (!Properties.Settings.Default.DynamicCaption) {
             DynamicCaptionPropChanged(this, null);
          }
+         Properties.Settings.Default.DynamicCaptionPropChangedEvent -= DynamicCaptionPropChanged;
          Properties.Settings.Default.DynamicCaptionPropChangedEvent += DynamicCaptionPropChanged;
 
          // This is subscribed only after TextEx has loaded the note, so loading does not mark the
@@ -1200,6 +1203,9 @@ namespace DeskNotes {
                      if (fontM == null)
                         return;
                      float fontM_size = fontM.SizeInPoints - 2;
+                     // A step that would leave no size at all is not taken.
+                     if (fontM_size <= 0)
+                        return;
                      Font smallFont = new Font(fontM.Name, fontM_size, fontM.Style);
                      txtNote.SelectionFont = smallFont;
                      textChanged = true;
@@ -1265,13 +1271,10 @@ namespace DeskNotes {
             txtNote.SelectedRtf = e.Data.GetData(DataFormats.Rtf).ToString();
          } else {
             if (e.Data.GetDataPresent(DataFormats.Text)) {
-               // Plain text is spliced in at the caret: the text before it, then the dropped text,
-               // then the remainder.
-               int insPos = txtNote.SelectionStart;
-               String tmp = txtNote.Text.Substring(insPos);
-               txtNote.Text = txtNote.Text.Substring(0, insPos);
-               txtNote.Text = txtNote.Text + e.Data.GetData(DataFormats.Text).ToString();
-               txtNote.Text = txtNote.Text + tmp;
+               // Plain text goes in at the caret, before any selection, and the note keeps its
+               // formatting.
+               txtNote.SelectionLength = 0;
+               txtNote.SelectedText = e.Data.GetData(DataFormats.Text).ToString();
             }
          }
       }

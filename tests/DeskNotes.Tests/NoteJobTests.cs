@@ -90,6 +90,10 @@ namespace DeskNotes.Tests {
 		public void HideAllAndShowAll() {
 			Program p = Start();
 			try {
+				// Show all with no note yet leaves its flag down
+				Desk.Click(p.Main(), "menuShowAll_Click");
+				Assert.False(p.Data().ShowingAllNotes);
+
 				Note a = New(p, "a"), b = New(p, "b");
 				Desk.Click(a.MyForm, "menuHide_Click");
 				Assert.True(a.Hidden);
@@ -153,7 +157,7 @@ namespace DeskNotes.Tests {
 			}
 		}
 
-		/// <summary>Toolbar and keys format the selection (Mono's RichTextBox keeps no indent or bullets).</summary>
+		/// <summary>Toolbar and keys format the selection (Mono's RichTextBox keeps no indent or bullets); a plain text drop keeps it.</summary>
 		[Fact]
 		public void ToolbarAndKeysFormatTheSelection() {
 			Program p = Start();
@@ -176,6 +180,19 @@ namespace DeskNotes.Tests {
 				Key(n, Keys.Control | Keys.I);
 				n.MyForm.NoteForm_Deactivate(null, EventArgs.Empty);
 				Assert.Contains(@"\i", n.Text);
+
+				// plain text dropped at the caret keeps the formatting
+				box.Select(0, 0);
+				Desk.Call(n.MyForm, "txtNote_DragDrop", box, new DragEventArgs(new DataObject(DataFormats.Text, "please "), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy));
+				Assert.StartsWith("please format me", box.Text);
+				box.Select(box.Text.IndexOf("me"), 2);
+				Assert.True(box.SelectionFont.Italic);
+
+				// Ctrl+minus stops before the size reaches 0
+				box.SelectAll();
+				for (int i = 0; i < size / 2; i++)
+					Key(n, Keys.Control | Keys.Subtract);
+				Assert.Equal(2, box.SelectionFont.SizeInPoints);
 			} finally {
 				p.Stop();
 			}
