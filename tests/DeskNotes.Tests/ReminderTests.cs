@@ -83,7 +83,7 @@ namespace DeskNotes.Tests {
 		}
 
 		// Open keeps the row; closing the window hands every row back to its note, and the next
-		// missed reminder gets a new window.
+		// missed reminder gets a new window; a dismiss reaches the note's window after a switch.
 		[Fact]
 		public void ClosingTheRemindersWindowReleasesItsNotes() {
 			Program p = Desk.Start(Desk.NewDir());
@@ -102,24 +102,13 @@ namespace DeskNotes.Tests {
 				note.MyForm.SetAlarmToolbar();
 				Assert.NotSame(rf, p.Data().RemindersWindow);
 				Assert.Single(List(p.Data().RemindersWindow).Items);
-			} finally {
-				p.Stop();
-			}
-		}
 
-		// Dismissed after the note has switched to the taskbar (a new window), the reminder
-		// leaves that window and the list.
-		[Fact]
-		public void DismissReachesTheWindowOfASwitchedNote() {
-			Program p = Desk.Start(Desk.NewDir());
-			try {
-				Note note = NoteWithAlarm(p, "Past due", -1);
-				note.MyForm.SetAlarmToolbar();
-				RemindersForm rf = p.Data().RemindersWindow;
+				// dismissed after the note has switched to the taskbar (a new window), the
+				// reminder leaves that window and the list
+				rf = p.Data().RemindersWindow;
 				List(rf).Items[0].Selected = true;
 				Desk.Click(rf, "btnOpen_Click");
 				Desk.Click(note.MyForm, "mnuSwitchable_Click");
-
 				List(rf).Items[0].Selected = true;
 				Desk.Click(rf, "btnDismiss_Click");
 				Assert.False(note.HasAlarm);
@@ -129,6 +118,7 @@ namespace DeskNotes.Tests {
 				p.Stop();
 			}
 		}
+
 
 		// The wait is longer than the timer can take at once: when the timer runs out first, the
 		// reminder does not show; the timer is set again for the rest.
