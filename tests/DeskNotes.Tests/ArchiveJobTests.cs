@@ -212,6 +212,14 @@ namespace DeskNotes.Tests {
 				txt.Select(5, 3);
 				Assert.True(txt.SelectionFont.Bold);
 
+				// Ctrl+B on a selection of mixed fonts leaves it as it is
+				txt.Select(0, 3);
+				txt.SelectionFont = new Font("Arial", 30);
+				txt.Select(0, 8);
+				Desk.Call(f, "txtNote_KeyDown", txt, new KeyEventArgs(Keys.Control | Keys.B));
+				txt.Select(5, 3);
+				Assert.True(txt.SelectionFont.Bold);
+
 				// with a category selected, typing and the editor's Print reach no note
 				Tree(f).SelectedNode = Root(f);
 				txt.Text = "stray";
