@@ -53,7 +53,7 @@ namespace DeskNotes.Tests {
 			Program p = StartWithArchive(Desk.NewDir());
 			try {
 				Archive(p, "red apple pie");
-				ArchiveForm f = Archive(p, "red car");
+				ArchiveForm f = Archive(p, "car red");
 				ListView list = Search(f, "APPLE red");
 				SearchResultItem hit = Assert.IsType<SearchResultItem>(Assert.Single(list.Items));
 				Assert.Contains("apple", hit.Text);
@@ -63,6 +63,16 @@ namespace DeskNotes.Tests {
 					Assert.Equal(word.searchTerm, txt.Text.Substring(word.selectionStart, word.length), StringComparer.OrdinalIgnoreCase);
 					Assert.NotNull(word.selectedRtf);
 				}
+
+				// the other hit's note, selected in the tree, keeps its text when entered
+				list = Search(f, "red");
+				SearchResultItem other = list.Items.Cast<SearchResultItem>().Single(i => !i.Selected);
+				TreeView tree = Desk.Get<TreeView>(f, "treeArchive");
+				tree.SelectedNode = (TreeNode)Desk.Call(f, "LookUpArchivedNode", tree.Nodes, other.ID);
+				string text = txt.Text;
+				txt.Focus();
+				Desk.Pump();
+				Assert.Equal(text, txt.Text);
 			} finally { p.Stop(); }
 		}
 
@@ -83,24 +93,6 @@ namespace DeskNotes.Tests {
 				string saved = File.ReadAllText(Settings.Default.ArchiveFile);
 				Assert.Contains("zebra", saved);
 				Assert.DoesNotContain(@"\red173\green216\blue230", saved);
-			} finally { p.Stop(); }
-		}
-
-		[Fact]
-		public void AnotherNoteSelectedAfterAHitKeepsItsText() {
-			Program p = StartWithArchive(Desk.NewDir());
-			try {
-				Archive(p, "bread milk");
-				ArchiveForm f = Archive(p, "milk and bread");
-				ListView list = Search(f, "milk");
-				SearchResultItem other = list.Items.Cast<SearchResultItem>().Single(i => !i.Selected);
-				TreeView tree = Desk.Get<TreeView>(f, "treeArchive");
-				tree.SelectedNode = (TreeNode)Desk.Call(f, "LookUpArchivedNode", tree.Nodes, other.ID);
-				RichTextBox txt = Desk.Get<RichTextBox>(f, "txtNote");
-				string text = txt.Text;
-				txt.Focus();
-				Desk.Pump();
-				Assert.Equal(text, txt.Text);
 			} finally { p.Stop(); }
 		}
 
