@@ -2075,18 +2075,18 @@ namespace DeskNotes
 			// With no hits, a plain ListViewItem carries the message, which is why
 			// ItemSelectionChanged checks for SearchResultItem.
 			listSearch.Items.Clear();
-			List<SearchedText> foo = new List<SearchedText>();
+			List<SearchedText> searchedTexts = new List<SearchedText>();
 
 			SearchableArchiveDB.NotesRow [] results;
 			try
 			{
-				results = index.Search( txtSearch.Text, ref foo );
+				results = index.Search( txtSearch.Text, ref searchedTexts );
 				if ( 0 < results.Length )
 				{
 					SearchResultItem resultItem = null;
 					foreach ( SearchableArchiveDB.NotesRow aRow in results )
 					{
-						resultItem = new SearchResultItem( aRow.text, aRow.ID, foo );
+						resultItem = new SearchResultItem( aRow.text, aRow.ID, searchedTexts );
 						resultItem.SubItems[1].Text = deskNotes.GetCategoryNameFromNoteID( aRow.ID );
 						listSearch.Items.Add( resultItem );
 					}

@@ -1755,11 +1755,11 @@ namespace DeskNotes
                 PrintController printController = new StandardPrintController();
                 notePrintDoc.PrintController = printController;
                 disabledPrintMenus = disableMe;
-                PrintInBackgroundDelegate ppsd =
+                PrintInBackgroundDelegate printDelegate =
                     new PrintInBackgroundDelegate(PrintInBackground);
                 // The EndInvoke call is never made, and the completion callback runs on a pool
                 // thread.
-                ppsd.BeginInvoke(PrintInBackgroundComplete, notePrintDoc);
+                printDelegate.BeginInvoke(PrintInBackgroundComplete, notePrintDoc);
             }
         }
 
@@ -1775,9 +1775,9 @@ namespace DeskNotes
             if (DialogResult.OK == pd.ShowDialog())
             {
                 disabledPrintMenus = disableMe;
-                PrintInBackgroundDelegate ppsd =
+                PrintInBackgroundDelegate printDelegate =
                     new PrintInBackgroundDelegate(PrintInBackground);
-                ppsd.BeginInvoke(PrintInBackgroundComplete, notePrintDoc);
+                printDelegate.BeginInvoke(PrintInBackgroundComplete, notePrintDoc);
             }
         }
 

@@ -818,13 +818,13 @@ namespace DeskNotes
 			{
 				// check if we need to skip the showing of the dialog
 				//
-				SynchronizationConflictDlg.Result bentri;
+				SynchronizationConflictDlg.Result choice;
 				// nextResult carries a choice across notes: any value other than SyncAll or
 				// SyncOne is applied without asking; it becomes the dialog's answer only when the
 				// user ticks the repeat box.
 				if (nextResult != SynchronizationConflictDlg.Result.SyncAll && 
 					nextResult != SynchronizationConflictDlg.Result.SyncOne)
-					bentri = nextResult;
+					choice = nextResult;
 				else
 				{
 					SynchronizationConflictDlg dlg = new SynchronizationConflictDlg(this, outlookLastChangedDate);
@@ -832,14 +832,14 @@ namespace DeskNotes
 					if (nextResult == SynchronizationConflictDlg.Result.SyncAll)
 						dlg.chkSameConflicts.Visible = true;
 
-					bentri = dlg.ShowDialog(form);
+					choice = dlg.ShowDialog(form);
 					if (dlg.chkSameConflicts.Checked)
-						nextResult = bentri;
+						nextResult = choice;
 					dlg.Dispose();
 				}
 
 				// carry out the user's choice
-				switch(bentri)
+				switch(choice)
 				{
 					case SynchronizationConflictDlg.Result.KeepDeskNote:
 						item.Body = myForm.TextEx;
@@ -875,7 +875,7 @@ namespace DeskNotes
 						this.Text = this.MyForm.TextEx;
 						break;
 				}
-				return bentri;
+				return choice;
 			}
 
 			return SynchronizationConflictDlg.Result.Cancel;

@@ -1318,14 +1318,14 @@ namespace DeskNotes {
       /// </summary>
       private void CreateNewNote(System.Object sender, System.EventArgs e) {
          Rectangle bounds = BoundsNoBorder;
-         Note copyNote = note.DataHandler.CreateNewNote(MainResource.GetString("FIRST_NOTE"),
+         Note newNote = note.DataHandler.CreateNewNote(MainResource.GetString("FIRST_NOTE"),
                new System.Drawing.Rectangle(bounds.Left + 50, bounds.Top + 30, bounds.Width, bounds.Height));
          if (note.OnTop) {
             this.TopMost = false;
-            copyNote.MyForm.topMostViolated = true;
+            newNote.MyForm.topMostViolated = true;
          }
-         copyNote.MyForm.Activate();
-         copyNote.MyForm.SetResizableBorder();
+         newNote.MyForm.Activate();
+         newNote.MyForm.SetResizableBorder();
       }
 
 

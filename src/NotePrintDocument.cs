@@ -34,8 +34,8 @@ namespace DeskNotes
 
 		private StringFormat stringFormat = new StringFormat(StringFormat.GenericTypographic);
 
-		private int noteID;
-		private int pageID;
+		private int noteIndex;
+		private int pageNumber;
 		private RichTextBoxPrintCtrl rtfPrint = null;
 		private int checkPrint;
 		private bool hasMorePages = false;
@@ -89,8 +89,8 @@ namespace DeskNotes
 			// once.
 			if ( e.Cancel == false )
 			{
-				noteID = 0;
-				pageID = 1;
+				noteIndex = 0;
+				pageNumber = 1;
 				checkPrint = 0;
 				rtfPrint = new RichTextBoxPrintCtrl();
 				this.hasMorePages = false;
@@ -189,7 +189,7 @@ namespace DeskNotes
 					goto exit;
 				}
 				if ( !headerCut )
-					noteID++;
+					noteIndex++;
 
 				// draw a divider line in any case, even if reached end of page
 				if ( notes.Length > 1 && !headerCut )
@@ -202,12 +202,12 @@ namespace DeskNotes
 
 			// The loop stops once a page overflows, and exit then records that state for the next
 			// page.
-			while ( (e.HasMorePages == false) && (noteID < this.notes.Length) )
+			while ( (e.HasMorePages == false) && (noteIndex < this.notes.Length) )
 			{
-				if ( notes[noteID].HasHeader && !headerCut )
+				if ( notes[noteIndex].HasHeader && !headerCut )
 				{
 					rtfPrint.Font = defaultPrintFont;
-					rtfPrint.Text = notes[noteID].HeaderText;
+					rtfPrint.Text = notes[noteIndex].HeaderText;
 					checkPrint = rtfPrint.Print(0, rtfPrint.TextLength, e, ref topOfPrint, footerHeight);
 					if ( checkPrint < rtfPrint.TextLength )
 					{
@@ -220,7 +220,7 @@ namespace DeskNotes
 				headerCut = false;
 
 				// The body is set as RTF while the header is plain text in the default font.
-				rtfPrint.Rtf = notes[noteID].BodyText;
+				rtfPrint.Rtf = notes[noteIndex].BodyText;
 
 				checkPrint = rtfPrint.Print(0, rtfPrint.TextLength, e, ref topOfPrint, footerHeight);
 				if ( checkPrint < rtfPrint.TextLength )
@@ -247,7 +247,7 @@ namespace DeskNotes
 					}
 				}
 				// The index advances only after a note has finished printing.
-				noteID++;
+				noteIndex++;
 			}
 
 		exit:
@@ -263,7 +263,7 @@ namespace DeskNotes
 		private void PrintFooter(PrintPageEventArgs e, int topOfPrint)
 		{
 			// Print the pageNumber
-			string text = string.Format(MainResource.GetString("PAGE"), pageID++);
+			string text = string.Format(MainResource.GetString("PAGE"), pageNumber++);
 
 			// produce a centered string format
 			StringFormat sf = new StringFormat(stringFormat);

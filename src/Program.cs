@@ -76,13 +76,13 @@ namespace DeskNotes
 			Thread.CurrentThread.CurrentUICulture = new CultureInfo(Settings.Default.Culture);
 
 			// Allow DeskNotes to process ApplicationExit
-			EventHandler appExiteEvent = new EventHandler(this.OnApplicationExit);
-			Application.ApplicationExit += appExiteEvent;
+			EventHandler appExitEvent = new EventHandler(this.OnApplicationExit);
+			Application.ApplicationExit += appExitEvent;
 
 			// Create MenuForm
 			this.mainForm = new MainForm(deskNotes);
 			// MainForm is given the same handler that is registered on ApplicationExit.
-			this.mainForm.ApplicationExitEventHandler = appExiteEvent;
+			this.mainForm.ApplicationExitEventHandler = appExitEvent;
 			this.mainForm.Show();
 
 			// Open/create data files defined in the configuration file

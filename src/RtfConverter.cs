@@ -27,10 +27,10 @@ namespace DeskNotes
             string result;
             if (rtf.StartsWith(RTF_TAG))
             {
-                Net.Sgoliver.NRtfTree.Core.RtfTree background = new Net.Sgoliver.NRtfTree.Core.RtfTree();
-                background.LoadRtfText(rtf);
-                result = background.Text;
-                background = null;
+                Net.Sgoliver.NRtfTree.Core.RtfTree tree = new Net.Sgoliver.NRtfTree.Core.RtfTree();
+                tree.LoadRtfText(rtf);
+                result = tree.Text;
+                tree = null;
             }
             else
                 result = rtf;
