@@ -1947,8 +1947,7 @@ namespace DeskNotes
 		{
 			if ( e.Control && e.Shift )
 			{
-				Keys code = e.KeyCode;
-				switch ( code )
+				switch ( e.KeyCode )
 				{
 					case Keys.F:
 						this.btnFont_Click( null, null );

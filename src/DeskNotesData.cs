@@ -270,13 +270,12 @@ namespace DeskNotes
                     return pageSettings;
 
                 // The clone keeps the stored pageSettings unchanged, so only the displayed copy
-                // carries metric margins. The new PageSettings is replaced at once by the clone.
-                PageSettings mm = new PageSettings();
-                mm = (PageSettings)pageSettings.Clone();
+                // carries metric margins.
+                PageSettings mm = (PageSettings)pageSettings.Clone();
                 Margins m = mm.Margins;
-                // INCH_MM is 0.254, so a margin in hundredths of an inch times it gives tenths of
-                // a millimetre, and rounding then multiplying by 10 keeps the result in hundredths
-                // of a millimetre rounded to whole millimetres. For example, a 100 margin (one
+                // INCH_MM is 0.254, so a margin in hundredths of an inch times it gives
+                // millimetres, and rounding then multiplying by 10 gives tenths of a millimetre
+                // rounded to whole millimetres. For example, a 100 margin (one
                 // inch) gives 25.4, which rounds to 25 and becomes 250.
                 mm.Margins.Top = (int)decimal.Round((decimal)(m.Top * INCH_MM), 0) * 10;
                 mm.Margins.Left = (int)decimal.Round((decimal)(m.Left * INCH_MM), 0) * 10;
@@ -369,7 +368,7 @@ namespace DeskNotes
                 string opacity = (string)key.GetValue("Opacity");
                 if (null != opacity)
                 {
-                    settings.Opacity = double.Parse(opacity.ToString());
+                    settings.Opacity = double.Parse(opacity);
                 }
 
                 string font = (string)key.GetValue("Font.Name");
@@ -466,7 +465,7 @@ namespace DeskNotes
                 string opacity = (string)key.GetValue("Opacity");
                 if (null != opacity)
                 {
-                    settings.Opacity = double.Parse(opacity.ToString());
+                    settings.Opacity = double.Parse(opacity);
                 }
 
 
@@ -654,7 +653,6 @@ namespace DeskNotes
                     {
                         bad[count++] = dataRow.ID;
                     }
-                    note = null;
                     Logger.WriteLine(se.Message + "\n" + se.StackTrace);
                 }
             }
@@ -1564,8 +1562,7 @@ namespace DeskNotes
                 style |= (i) ? FontStyle.Italic : 0;
                 style |= (s) ? FontStyle.Strikeout : 0;
                 style |= (u) ? FontStyle.Underline : 0;
-                Font font = new Font(fontRow[0].name, fontRow[0].size, style);
-                return font;
+                return new Font(fontRow[0].name, fontRow[0].size, style);
             }
             return null;
         }
@@ -1752,8 +1749,7 @@ namespace DeskNotes
             {
                 // A StandardPrintController prints without the progress dialog. PrintOneNote
                 // doesn't set one, so it keeps the default controller.
-                PrintController printController = new StandardPrintController();
-                notePrintDoc.PrintController = printController;
+                notePrintDoc.PrintController = new StandardPrintController();
                 disabledPrintMenus = disableMe;
                 PrintInBackgroundDelegate printDelegate =
                     new PrintInBackgroundDelegate(PrintInBackground);

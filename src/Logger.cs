@@ -59,8 +59,7 @@ namespace DeskNotes
             if (Output.None == outputType)
                 return;
 
-            String ss = TimeStamp + s;
-            Console.WriteLine(ss);
+            Console.WriteLine(TimeStamp + s);
         }
         /// <summary>
         /// The format string is prefixed with the timestamp before formatting, so a brace inside
@@ -71,32 +70,28 @@ namespace DeskNotes
             if (Output.None == outputType)
                 return;
 
-            String ss = TimeStamp + format;
-            Console.WriteLine(ss, arg);
+            Console.WriteLine(TimeStamp + format, arg);
         }
         static internal void WriteLine(string format, object arg)
         {
             if (Output.None == outputType)
                 return;
 
-            String ss = TimeStamp + format;
-            Console.WriteLine(ss, arg);
+            Console.WriteLine(TimeStamp + format, arg);
         }
         static internal void WriteLine(string format, object arg0, object arg1)
         {
             if (Output.None == outputType)
                 return;
 
-            String ss = TimeStamp + format;
-            Console.WriteLine(ss, arg0, arg1);
+            Console.WriteLine(TimeStamp + format, arg0, arg1);
         }
         static internal void WriteLine(string format, object arg0, object arg1, object arg2)
         {
             if (Output.None == outputType)
                 return;
 
-            String ss = TimeStamp + format;
-            Console.WriteLine(ss, arg0, arg1, arg2);
+            Console.WriteLine(TimeStamp + format, arg0, arg1, arg2);
         }
     }
 }

@@ -121,8 +121,7 @@ namespace DeskNotes {
 			graphics.Dispose();
 			// A twip is 1/1440 inch, so twips = pixels / dpi * 1440; 1 pixel at 96 dpi gives 15,
 			// at 120 dpi gives 12. The cast truncates, so 1 pixel at 144 dpi gives 10.
-			double twipsPerPixel = ((double)pixels)/logPixels*1440d;
-			return (int)twipsPerPixel;
+			return (int)(((double)pixels)/logPixels*1440d);
 		}
 
 		/// <summary>

@@ -702,15 +702,14 @@ namespace DeskNotes
 				{
 					Outlook.Application outlookApp = new Outlook.ApplicationClass();
 					Outlook.NameSpace outlookNameSpace =
-						(Outlook.NameSpace)outlookApp.GetNamespace("MAPI");
+						outlookApp.GetNamespace("MAPI");
 					Outlook.MAPIFolder outlookNotesFolder =
 						outlookNameSpace.GetDefaultFolder(Outlook.OlDefaultFolders.olFolderNotes);
 					try
 					{
-						Outlook.NoteItem outlookNote = (Outlook.NoteItem)outlookNameSpace.GetItemFromID(
+						return (Outlook.NoteItem)outlookNameSpace.GetItemFromID(
 							outlookEntryID,
 							outlookNotesFolder.StoreID);
-						return outlookNote;
 					}
 					catch (COMException exc)
 					{
@@ -743,7 +742,7 @@ namespace DeskNotes
 						item.Delete();
 						Outlook.Application outlookApp = new Outlook.ApplicationClass();
 						Outlook.NameSpace outlookNameSpace = 
-							(Outlook.NameSpace)outlookApp.GetNamespace("MAPI");
+							outlookApp.GetNamespace("MAPI");
 						Outlook.MAPIFolder outlookDeletedItemsFolder = 
 							outlookNameSpace.GetDefaultFolder(Outlook.OlDefaultFolders.olFolderDeletedItems);
 
@@ -752,8 +751,6 @@ namespace DeskNotes
 							outlookEntryID, 
 							outlookDeletedItemsFolder.StoreID);
 						outlookNote.Delete();
-						item = null;
-						outlookNote = null;
 					}
 				}
 				catch(Exception e)

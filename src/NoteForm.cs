@@ -763,10 +763,9 @@ namespace DeskNotes {
       internal void RemoveCaption() {
          int oldStyle = WinImports.GetWindowLong(this.Handle, WinImports.GWL_STYLE);
          int newStyle = oldStyle;
-         int keepStyle = newStyle;
          if ((newStyle & WinImports.WS_CAPTION) != 0)
             newStyle ^= WinImports.WS_CAPTION;
-         if (newStyle != keepStyle) {
+         if (newStyle != oldStyle) {
             int res = WinImports.SetWindowLong(this.Handle, WinImports.GWL_STYLE, newStyle);
             // The error is read right after SetWindowLong, before another call can replace it. It
             // is logged only when SetWindowLong returned 0.
@@ -790,7 +789,6 @@ namespace DeskNotes {
          Logger.WriteLine("'{0}' RemoveResizableBorder started,  bounds: {1}", note.ShortPlainText, Bounds);
          int oldStyle = WinImports.GetWindowLong(this.Handle, WinImports.GWL_STYLE);
          int newStyle = oldStyle;
-         int keepStyle = newStyle;
 
          //  0x00800000 = WS_BORDER ' Window has border 
          //  0x00400000 = WS_DLGFRAME ' Window has double border 
@@ -801,7 +799,7 @@ namespace DeskNotes {
          if ((newStyle & WinImports.WS_CAPTION) != 0)
             newStyle ^= WinImports.WS_CAPTION;
 
-         if (newStyle != keepStyle) {
+         if (newStyle != oldStyle) {
             int res = WinImports.SetWindowLong(this.Handle, WinImports.GWL_STYLE, newStyle);
             Win32Exception exc = new Win32Exception();
             if (0 == res)
@@ -840,7 +838,6 @@ namespace DeskNotes {
          if ((newStyle & WinImports.WS_THICKFRAME) != 0)
             return;
 
-         Size bounds = this.ClientSize;
          // add new styles
          newStyle |= WinImports.WS_THICKFRAME;
 
@@ -916,8 +913,7 @@ namespace DeskNotes {
       private Rectangle BoundsNoBorder {
          get {
             int winStyle = WinImports.GetWindowLong(this.Handle, WinImports.GWL_STYLE);
-            int newStyle = winStyle;
-            if ((newStyle & WinImports.WS_THICKFRAME) != 0) {
+            if ((winStyle & WinImports.WS_THICKFRAME) != 0) {
                Logger.WriteLine("'{0}' FormBounds:{1},{2}", NoteData.ShortPlainText, Width, Height);
                Logger.WriteLine("\t Bounds:{0},{1}", Width - 2 * BorderSize, Height - 2 * BorderSize);
                return new System.Drawing.Rectangle(Left + BorderSize, Top + BorderSize,
@@ -1772,7 +1768,7 @@ namespace DeskNotes {
          OpacityDialog od = new OpacityDialog();
          int oldOpacity = (int) (Opacity * 100);
          od.lblOpacity.Text = oldOpacity + "%";
-         od.trackBar.Value = (int)(oldOpacity);
+         od.trackBar.Value = oldOpacity;
          if (DialogResult.OK == od.ShowDialog(this)) {
             int newOpacity = od.trackBar.Value;
             if (newOpacity != oldOpacity) {

@@ -140,7 +140,6 @@ namespace DeskNotes
 						Microsoft.Office.Interop.Outlook.Application olApp = new Microsoft.Office.Interop.Outlook.Application();
 						Microsoft.Office.Interop.Outlook.NoteItem noteItem = (Microsoft.Office.Interop.Outlook.NoteItem)olApp.CreateItem(Microsoft.Office.Interop.Outlook.OlItemType.olNoteItem);
 						noteItem.Delete();
-						noteItem = null;
 						deskNotes.OutlookOK = true;
 					}
 					catch (Exception olEx)

@@ -30,7 +30,6 @@ namespace DeskNotes
                 Net.Sgoliver.NRtfTree.Core.RtfTree tree = new Net.Sgoliver.NRtfTree.Core.RtfTree();
                 tree.LoadRtfText(rtf);
                 result = tree.Text;
-                tree = null;
             }
             else
                 result = rtf;

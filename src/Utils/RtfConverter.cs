@@ -30,10 +30,7 @@ namespace DeskNotes.Utils
                 RtfTree t = new RtfTree();
                 t.LoadRtfText(rtf);
 
-                string txt = t.Text;
-                t = null;
-
-                return txt;
+                return t.Text;
             }
             else
                 return rtf;
@@ -47,9 +44,7 @@ namespace DeskNotes.Utils
                 return rtf;
 
             box.Rtf = rtf;
-            String txt = box.Text;
-
-            return txt;
+            return box.Text;
         }
         public static string Rtf(string text)
         {
@@ -57,9 +52,7 @@ namespace DeskNotes.Utils
                 return text;
 
             box.Text = text;
-            String rtf = box.Rtf;
-
-            return rtf;
+            return box.Rtf;
         }
     }
 }

@@ -10,7 +10,7 @@ namespace DeskNotes.Utils
 		internal static short GetListType(RichTextBox rtb)
 		{
 			PARAFORMAT2 pf = new PARAFORMAT2();
-			pf.dwMask = (int)WinImports.PFM_NUMBERING;			
+			pf.dwMask = WinImports.PFM_NUMBERING;			
 			WinImports.SendMessage(new HandleRef(rtb, rtb.Handle),WinImports.EM_GETPARAFORMAT, 0, pf);
 			return pf.wNumbering;
 		}
@@ -32,7 +32,7 @@ namespace DeskNotes.Utils
 		internal static short NumberedBulletList(RichTextBox rtb, bool TurnOn, short listType)
 		{
 			PARAFORMAT2 pf = new PARAFORMAT2();
-			pf.dwMask = (int)(WinImports.PFM_NUMBERING | WinImports.PFM_OFFSET | WinImports.PFM_NUMBERINGSTYLE | WinImports.PFM_NUMBERINGSTART | WinImports.PFM_NUMBERINGTAB);
+			pf.dwMask = WinImports.PFM_NUMBERING | WinImports.PFM_OFFSET | WinImports.PFM_NUMBERINGSTYLE | WinImports.PFM_NUMBERINGSTART | WinImports.PFM_NUMBERINGTAB;
 			if(!TurnOn) 
 			{
 				pf.wNumbering = 0;
