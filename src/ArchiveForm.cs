@@ -1628,7 +1628,7 @@ namespace DeskNotes
         private void btnNumbered_Click(object sender, EventArgs e)
         {
             short listType = RtfFormats.GetListType( txtNote );
-            short result = RtfFormats.NumberedBulletList( txtNote, !RtfFormats.SelectionNumbered( listType ), 2 );
+            short result = RtfFormats.NumberedBulletList( txtNote, !RtfFormats.SelectionNumbered( listType ), (short)WinImports.AdvRichTextBulletType.Arabic );
             // A result of 0 means no numbered list was applied.
             if (result != 0)
             {

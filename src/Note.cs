@@ -400,8 +400,7 @@ namespace DeskNotes
 		{
 			get 
 			{
-				// DateTime.MinValue means no alarm; the field starts as new DateTime(0), which
-				// equals MinValue.
+				// DateTime.MinValue, the value the field starts with, means no alarm.
 				if (alarm.Equals(DateTime.MinValue))
 					return false;
 				return true;
@@ -932,7 +931,7 @@ namespace DeskNotes
 		private string			text						= null;
 		private long             id                          = 0; 
 		private double           opacity                     = 1;                         
-		private DateTime         alarm                       = new DateTime(0);          
+		private DateTime         alarm                       = DateTime.MinValue;        
 		private DateTime         lastModificationTime        = DateTime.MinValue;        
 		private DateTime         syncTime                    = DateTime.MinValue;        
 		private Font             font                        = null;                     

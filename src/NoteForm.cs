@@ -1840,7 +1840,7 @@ namespace DeskNotes {
       /// </summary>
       private void btnNumbered_Click(object sender, EventArgs e) {
          short current = RtfFormats.GetListType(txtNote);
-         short changed = RtfFormats.NumberedBulletList(txtNote, !RtfFormats.SelectionNumbered(current), 2);
+         short changed = RtfFormats.NumberedBulletList(txtNote, !RtfFormats.SelectionNumbered(current), (short)WinImports.AdvRichTextBulletType.Arabic);
          if (changed != 0) {
             btnBullet.Checked = false;
             btnNumbered.Checked = true;
