@@ -275,8 +275,8 @@ namespace DeskNotes
                 Margins m = mm.Margins;
                 // INCH_MM is 0.254, so a margin in hundredths of an inch times it gives
                 // millimetres, and rounding then multiplying by 10 gives tenths of a millimetre
-                // rounded to whole millimetres. For example, a 100 margin (one
-                // inch) gives 25.4, which rounds to 25 and becomes 250.
+                // rounded to whole millimetres. For example, a 100 margin (one inch) gives 25.4,
+                // which rounds to 25 and becomes 250.
                 mm.Margins.Top = (int)decimal.Round((decimal)(m.Top * INCH_MM), 0) * 10;
                 mm.Margins.Left = (int)decimal.Round((decimal)(m.Left * INCH_MM), 0) * 10;
                 mm.Margins.Right = (int)decimal.Round((decimal)(m.Right * INCH_MM), 0) * 10;
