@@ -612,6 +612,7 @@ namespace DeskNotes {
 					Note note = (Note)notesEnum.Current;
 					// Only notes that already have an entry ID are synchronized.
 					if(note.OutlookEntryID != null) {
+						note.MyForm.UpdateText();
 						note.SynchronizeOutlook(Visible ? this : null, ref result);
 						note.MyForm.textChanged = false;
 						if(SynchronizationConflictDlg.Result.Cancel == result) return;

@@ -33,8 +33,9 @@ namespace DeskNotes.Tests {
 		}
 
 		/// <summary>
-		/// Synchronise all takes a text changed in Outlook; the note, left alone then, takes the
-		/// next change made in Outlook as well, without a conflict dialog.
+		/// Synchronise all takes a text changed in Outlook, and gives Outlook an edit still in a
+		/// note's box; the note, left alone then, takes the next change made in Outlook as well,
+		/// without a conflict dialog.
 		/// </summary>
 		[Fact]
 		public void SynchronizeAllTakesTheTextChangedInOutlook() {
@@ -52,11 +53,16 @@ namespace DeskNotes.Tests {
 			try {
 				Note note = p.Data().CreateNewNote("call Anna", Note.DefaultPosition);
 				string item = Copy(note);
+				Note typed = p.Data().CreateNewNote("post the letter", Note.DefaultPosition);
+				string typedItem = Copy(typed);
+				typed.MyForm.txtNote.Text = "post the letter today";
 				File.WriteAllText(item, File.ReadAllText(item).Replace("call Anna", "call Anna at noon"));
 				// not later than now: the note's deactivation below comes after the time it takes
 				File.SetLastWriteTime(item, DateTime.Now);
 				Desk.Click(p.Main(), "menuSyncAll_Click");
 				Assert.Equal("call Anna at noon", note.MyForm.TextEx.TrimEnd());
+				Assert.EndsWith("post the letter today", File.ReadAllText(typedItem).TrimEnd());
+				Assert.Equal("post the letter today", typed.PlainText.TrimEnd());
 				note.MyForm.NoteForm_Deactivate(null, EventArgs.Empty);
 				File.WriteAllText(item, File.ReadAllText(item).Replace("at noon", "at one"));
 				File.SetLastWriteTime(item, DateTime.Now.AddMinutes(1));
