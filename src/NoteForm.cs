@@ -1106,8 +1106,7 @@ namespace DeskNotes {
                   this.Left = old - mouseX;
                   old = this.Top + e.Y;
                   this.Top = old - mouseY;
-                  note.Position = new System.Drawing.Rectangle(
-                     this.Left, this.Top, this.Width, this.Height);
+                  note.Position = BoundsNoBorder;
                }
                WasMoved = false;
 
@@ -2116,8 +2115,7 @@ namespace DeskNotes {
             this.Left = old - mouseX;
             old = this.Top + e.Y;
             this.Top = old - mouseY;
-            note.Position = new System.Drawing.Rectangle(
-               this.Left, this.Top, this.Width, this.Height);
+            note.Position = BoundsNoBorder;
          }
          lastMousePos.X = e.X;
          lastMousePos.Y = e.Y;

@@ -244,7 +244,7 @@ namespace DeskNotes.Tests {
 
 		/// <summary>
 		/// Always on top is held by one note at a time; a new note made from a top-most note
-		/// lies over it until it loses focus.
+		/// lies over it until it loses focus. A note moved right after Ctrl+S keeps its size.
 		/// </summary>
 		[Fact]
 		public void OnlyOneNoteStaysOnTop() {
@@ -280,6 +280,19 @@ namespace DeskNotes.Tests {
 
 				Desk.Click(b.MyForm, "menuAlwaysOnTop_Click");
 				Assert.False(b.OnTop || b.MyForm.TopMost);
+
+				// a click into the note puts its frame on; it is saved, then moved down by 100
+				MouseEventArgs press = new MouseEventArgs(MouseButtons.Left, 1, 10, 10, 0);
+				Desk.Call(a.MyForm, "MoveStart_OnMouseDown", Box(a), press);
+				settle();
+				Rectangle before = a.Position;
+				Key(a, Keys.Control | Keys.S);
+				Desk.Click(a.MyForm, "menuMove_Click");
+				Desk.Call(a.MyForm, "MoveStart_OnMouseDown", Box(a), press);
+				Desk.Call(a.MyForm, "NoteForm_MouseMove", Box(a), new MouseEventArgs(MouseButtons.Left, 0, 10, 110, 0));
+				Desk.Call(a.MyForm, "MoveEnd_onMouseUp", Box(a), press);
+				a.MyForm.NoteForm_Deactivate(null, EventArgs.Empty);
+				Assert.Equal(new Rectangle(before.Left, before.Top + 100, before.Width, before.Height), a.Position);
 			} finally {
 				p.Stop();
 			}
