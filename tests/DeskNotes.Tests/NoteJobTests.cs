@@ -281,13 +281,13 @@ namespace DeskNotes.Tests {
 				Desk.Click(b.MyForm, "menuAlwaysOnTop_Click");
 				Assert.False(b.OnTop || b.MyForm.TopMost);
 
-				// a click into the note puts its frame on; it is saved, then moved down by 100
+				// a click into the note puts its frame on; Ctrl+S saves it, and with Ctrl still down
+				// it is dragged down by 100
 				MouseEventArgs press = new MouseEventArgs(MouseButtons.Left, 1, 10, 10, 0);
 				Desk.Call(a.MyForm, "MoveStart_OnMouseDown", Box(a), press);
 				settle();
 				Rectangle before = a.Position;
 				Key(a, Keys.Control | Keys.S);
-				Desk.Click(a.MyForm, "menuMove_Click");
 				Desk.Call(a.MyForm, "MoveStart_OnMouseDown", Box(a), press);
 				Desk.Call(a.MyForm, "NoteForm_MouseMove", Box(a), new MouseEventArgs(MouseButtons.Left, 0, 10, 110, 0));
 				Desk.Call(a.MyForm, "MoveEnd_onMouseUp", Box(a), press);
